@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Xml.Serialization;
+
+public class SysImportLevelFile : GameSystem
+{
+	private bool initProcDone;
+	private GameObject[] allGameObj;
+	
+	/// <summary>
+    /// This gets called on the start of the simulation.
+    /// </summary>
+    public override void InitSystem(Game game) 
+    {
+		base.InitSystem(game);
+    }
+	
+	private void ManualStart (Event e)
+	{
+		initProcDone = true;
+	}
+	
+	/// <summary>
+    /// This gets called every update for this system.
+    /// Parameters:     dt - The change in time since the last call (supplied by Game)
+    /// </summary>
+    public override void UpdateSystem(float dt) 
+    {
+        // Updates are gated on initProcDone. Since InitSystem registers no listener for
+        // ManualStart, the flag is only set if ManualStart is called elsewhere.
+        if(initProcDone)
+		{
+			base.UpdateSystem(dt);
+		}
+    }
+	
+}
