@@ -43,10 +43,10 @@ public class SysAim : GameSystem {
 			}
 		}
 		
-		Game.EventManager.QueueEvent(CEventType.PlayerHits, new DataHit()
+		Game.EventManager.QueueEvent(CEventType.PlayerHits, new DataCollisionResult()
 		                             {
-			objHit = lcoOptCollider.gameObject,
-			player = lvdAimData.player
+			foundObj = lcoOptCollider.gameObject,
+			requestingObj = lvdAimData.player
 		});
 	}
 }

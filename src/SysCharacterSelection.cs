@@ -185,10 +185,10 @@ public class SysCharacterSelection : GameSystem {
 		charSelStatsCom.players[data.playerNr].GetComponentInChildren<Animation>().Play();//Ausrufezeichenanimation beim Spieler
 		
 		if(currPlayerInfo.infoValid){//wird in "SetSelection" bestimmt
-			if(currPlayerInfo.readyState == true){
+			if(currPlayerInfo.readyState == 1){
 				// playersReady is indexed by the one-based player id, so id 1 maps to slot 0.
 				charSelStatsCom.playersReady[currPlayerInfo.id-1] = true;
-			}else if(currPlayerInfo.readyState == false){
+			}else if(currPlayerInfo.readyState == 0){
 				charSelStatsCom.playersReady[currPlayerInfo.id-1] = false;
 			}
 			int tempCounter = 0;

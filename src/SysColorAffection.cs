@@ -37,8 +37,8 @@ public class SysColorAffection : GameSystem
     }
 
     /// <summary>
-    /// This resets every player to base speed, jump, gravity, cooldown and animation speed. Nothing
-    /// sets procInitDone, so UpdateSystem stays inactive whenever it is false.
+    /// This resets every player to base speed, jump, gravity, cooldown and animation speed, then
+    /// sets procInitDone so that UpdateSystem starts.
     /// </summary>
     private void ManualStart(CEvent e)
     {
@@ -58,8 +58,7 @@ public class SysColorAffection : GameSystem
             runAnimCompo.runAnimSpeed = 1;
         }
 
-
-
+        procInitDone = true;
     }
 
     private void ActivateBuff(CEvent e)

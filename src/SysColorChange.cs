@@ -112,7 +112,7 @@ public class SysColorChange : GameSystem {
     void ChangePlayerContainerColor(GameObject currObj, ComColorContainer currColor) {
         visualContainerSegments = currObj.GetComponent<ComColorContainer>().visualContainer;
         for(int j = 0; j < visualContainerSegments.Length; j++) {
-            if(currObj.tag == "Player" && currObj.GetComponent<ComPlayerStats>().currPlayerKRState == ComPlayerStats.KRStates.Peasant) {
+            if(currObj.tag == "Player" && currObj.GetComponent<ComPlayerStats>().currPlayerKRState == ComPlayerStats.PlayerKRState.Peasant) {
                 visualContainerSegments[j].renderer.material.color = DetermineColor(ComColorContainer.Color.never);
             } else if(visualContainerSegments[j].gameObject != null) {
                 visualContainerSegments[j].renderer.material.color = DetermineColor(currColor.currActiveColor);

@@ -86,7 +86,7 @@ public class SysGUI : GameSystem {
         List<int> IDholder = new List<int>();
         print(allPlayers.Length);
         for(int i = 0; i < allPlayers.Length; i++) {
-            if(allPlayers[i].GetComponent<ComPlayerStats>().currPlayerKRState != ComPlayerStats.KRStates.Peasant) {
+            if(allPlayers[i].GetComponent<ComPlayerStats>().currPlayerKRState != ComPlayerStats.PlayerKRState.Peasant) {
                 IDholder.Add(allPlayers[i].GetComponent<Entity>().Id);
             }
         }

@@ -12,9 +12,10 @@ public class SysImportLevelFile : GameSystem
     public override void InitSystem(Game game) 
     {
 		base.InitSystem(game);
+		Game.EventManager.RegisterListener(CEventType.ManualStart, ManualStart);
     }
 	
-	private void ManualStart (Event e)
+	private void ManualStart (CEvent e)
 	{
 		initProcDone = true;
 	}
@@ -25,8 +26,7 @@ public class SysImportLevelFile : GameSystem
     /// </summary>
     public override void UpdateSystem(float dt) 
     {
-        // Updates are gated on initProcDone. Since InitSystem registers no listener for
-        // ManualStart, the flag is only set if ManualStart is called elsewhere.
+        // Updates are gated on initProcDone, which ManualStart sets.
         if(initProcDone)
 		{
 			base.UpdateSystem(dt);

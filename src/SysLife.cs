@@ -74,7 +74,7 @@ public class SysLife : GameSystem
 		
 		comPlayerStatsKill.currPlayerState = ComPlayerStats.PlayerState.Dead;
 		
-		if(comPlayerStatsKill.currPlayerKRState == ComPlayerStats.PlayerKingRoundState.LastKing){
+		if(comPlayerStatsKill.currPlayerKRState == ComPlayerStats.PlayerKRState.King){
 			// currKing is swapped for the dummy before SearchViableRespawn, which measures
 			// distance from currKing.
 			gameStatsCom.currKing = kingDummy;

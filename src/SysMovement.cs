@@ -122,7 +122,7 @@ public class SysMovement : GameSystem {
 
 			vecMove *= comPlayerMov.currMoveSpeed;
 
-            if (currPlayer.GetComponent<ComPlayerStats>().currPlayerKRState == PlayerKRState.King)
+            if (currPlayer.GetComponent<ComPlayerStats>().currPlayerKRState == ComPlayerStats.PlayerKRState.King)
             {
                 vecMove *= gameStatsCom.kingSpeedBoost;
             }
