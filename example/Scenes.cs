@@ -336,10 +336,7 @@ public static class Scenes
         SysEffects effects = systems.AddComponent<SysEffects>();
         effects.stunEffectVisuals = Host.MakePrefab(Art("StunStars", null));
         effects.cyanJumpParticles = Effect("CyanJumpParticles", 1);
-        SysGUI sysGui = systems.AddComponent<SysGUI>();
-        sysGui.crownMarker = Inactive(Art("CrownMarker", guiRoot));
-        sysGui.crownMarker.AddComponent<TiledSprite>().spriteHeight = 1;
-        sysGui.playerGlitter = Art("PlayerGlitter", guiRoot);
+        // The start king is made before SysGUI reveals the markers at ManualStart.
         GameObject kingDummy = Obj("KingDummy", null, 0, 200);
         SysGamePlayChase chase = systems.AddComponent<SysGamePlayChase>();
         chase.prefabCrown = CrownPrefab();
@@ -348,6 +345,10 @@ public static class Scenes
         chase.goToMenue = Inactive(Art("GoToMenue", null, 0, 0, -31));
         chase.kingDummy = kingDummy;
         chase.GameResultPositions = Enumerable.Range(0, 4).Select(i => Obj("ResultPosition" + i, null, i * 4 - 6, 50)).ToArray();
+        SysGUI sysGui = systems.AddComponent<SysGUI>();
+        sysGui.crownMarker = Inactive(Art("CrownMarker", guiRoot));
+        sysGui.crownMarker.AddComponent<TiledSprite>().spriteHeight = 1;
+        sysGui.playerGlitter = Art("PlayerGlitter", guiRoot);
         SysLife life = systems.AddComponent<SysLife>();
         life.deadDeeps = -30;
         life.spawnPartiacles = Effect("SpawnParticles", 1.2f);

@@ -25,6 +25,11 @@ static class Play
             Directory.Delete(DataPath, true);
         }
         Directory.CreateDirectory(Path.Combine(DataPath, "xml"));
+        // Level1's capture component saves a replay file in the working directory at every load.
+        foreach (string replay in Directory.GetFiles(Directory.GetCurrentDirectory(), "*Replays*.xml"))
+        {
+            File.Delete(replay);
+        }
         Application.dataPath = DataPath;
         Scenes.LogOn = false;
         Scenes.Register();
