@@ -121,9 +121,7 @@ namespace UnityEngine
                     controller = this,
                     collider = hits[i],
                     point = hits[i].bounds.ClosestPoint(box.center),
-                    normal = normals[i],
-                    moveDirection = motion.normalized,
-                    moveLength = motion.magnitude
+                    normal = normals[i]
                 };
                 Host.SendToAll(gameObject, "OnControllerColliderHit", hit);
             }
@@ -178,7 +176,5 @@ namespace UnityEngine
         public Transform transform { get { return collider.transform; } }
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Vector3 moveDirection { get; internal set; }
-        public float moveLength { get; internal set; }
     }
 }

@@ -40,8 +40,6 @@ namespace UnityEngine
             sceneBuilders.Add(build);
         }
 
-        internal static int SceneCount { get { return sceneNames.Count; } }
-
         internal static int SceneIndex(string name)
         {
             return sceneNames.IndexOf(name);

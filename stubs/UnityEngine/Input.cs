@@ -46,19 +46,9 @@ namespace UnityEngine
             return !pressed.Contains(buttonName) && previous.Contains(buttonName);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return GetButton(key.ToString());
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return GetButtonDown(key.ToString());
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return GetButtonUp(key.ToString());
         }
 
         public static float GetAxis(string axisName)
@@ -94,18 +84,11 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-        JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9
+        J = 106,
+        L = 108,
+        O = 111,
+        P = 112,
+        JoystickButton0 = 330
     }
 }

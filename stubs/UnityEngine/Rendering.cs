@@ -23,18 +23,6 @@ namespace UnityEngine
             scales = new Dictionary<string, Vector2>(source.scales);
         }
 
-        public Vector2 mainTextureOffset
-        {
-            get { return GetTextureOffset("_MainTex"); }
-            set { SetTextureOffset("_MainTex", value); }
-        }
-
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
-        }
-
         public void SetTextureOffset(string propertyName, Vector2 offset)
         {
             offsets[propertyName] = offset;
@@ -135,8 +123,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
 
         // The first enabled camera on an active scene object tagged "MainCamera".
         public static Camera main
@@ -182,8 +168,6 @@ namespace UnityEngine
             orthographic = o.orthographic;
             orthographicSize = o.orthographicSize;
             fieldOfView = o.fieldOfView;
-            nearClipPlane = o.nearClipPlane;
-            farClipPlane = o.farClipPlane;
         }
     }
 
@@ -191,8 +175,6 @@ namespace UnityEngine
     {
         public float spotAngle { get; set; } = 30f;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public Color color { get; set; } = Color.white;
 
         internal override void CopyFrom(Component source)
         {
@@ -200,8 +182,6 @@ namespace UnityEngine
             Light o = (Light)source;
             spotAngle = o.spotAngle;
             intensity = o.intensity;
-            range = o.range;
-            color = o.color;
         }
     }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public static string loadedLevelName { get; internal set; } = "";
         public static int loadedLevel { get; internal set; } = -1;
-        public static int levelCount { get { return Host.SceneCount; } }
 
         // Settable by the host; by default the "Assets" folder under the current directory.
         public static string dataPath
