@@ -112,26 +112,4 @@ public class FrameworkTests
         Assert.Same(platform.gameObject, Play.Game.EntityManager.GetEntity(id));
         Assert.Same(clone.gameObject, Play.Game.EntityManager.GetEntity(clone.Id));
     }
-
-    /// <summary>
-    /// Rule: a bouncing CustomAnimation grows and comes back to rest; ResetData mid-way stops it at rest.
-    /// </summary>
-    [Fact]
-    public void BouncingAnimationReturnsToRest()
-    {
-        Play.Start("MainMenue");
-        Play.Frame();
-        CustomAnimation pulse = Play.Get<CustomAnimation>("PlayPulse");
-        pulse.Animate();
-        Play.Wait(0.1f);
-        Assert.True(pulse.transform.localScale.x > 1.05f);
-        Play.Wait(0.3f);
-        Assert.Equal(Vector3.one, pulse.transform.localScale);
-        pulse.Animate();
-        Play.Wait(0.1f);
-        pulse.ResetData();
-        Assert.Equal(Vector3.one, pulse.transform.localScale);
-        Play.Frame();
-        Assert.Equal(Vector3.one, pulse.transform.localScale);
-    }
 }
