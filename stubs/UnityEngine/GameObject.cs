@@ -154,11 +154,6 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
-            if (typeof(T) == typeof(Transform))
-            {
-                Debug.LogError("Can't add component 'Transform' to " + name + " because such a component is already added.");
-                return null;
-            }
             T c = (T)Activator.CreateInstance(typeof(T), true);
             Attach(c);
             MonoBehaviour mb = c as MonoBehaviour;

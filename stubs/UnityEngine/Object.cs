@@ -125,21 +125,7 @@ namespace UnityEngine
             }
             if (ReferenceEquals(source, null))
             {
-                Object copy;
-                if (original is Material)
-                {
-                    copy = new Material((Material)original);
-                }
-                else if (original is AudioClip)
-                {
-                    copy = new AudioClip(original.name, ((AudioClip)original).length);
-                }
-                else
-                {
-                    copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                }
-                copy.name = original.name + "(Clone)";
-                return copy;
+                throw new ArgumentException("The stand-in clones only GameObjects and their components.");
             }
 
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
