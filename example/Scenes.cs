@@ -96,6 +96,7 @@ public static class Scenes
         MenueElement join = Entry("Join", panel, 0, MenueElement.MenueElementType.PlayMenue, CEventType.JoinGame);
         info.joinElement = join.gameObject;
         Focus(info, join);
+        Link(join);
         info.joinedElements = Inactive(Obj("Joined", panel));
         MenueElement head = Entry("Head", info.joinedElements, 0, MenueElement.MenueElementType.Selection, CEventType.SetSelection,
             Enumerable.Range(0, 4).Select(h => "head_" + h + "_" + Heads[h]).ToArray());
@@ -144,6 +145,7 @@ public static class Scenes
         GameObject systems = Systems();
         systems.AddComponent<SysInitiationMenue>().musicPrefab = MusicPrefab();
         systems.AddComponent<SysInput>().currGameState = ComGameStats.GameStates.LevelUp;
+        systems.AddComponent<LogSystem>().LogOn = LogOn;
     }
 
     /// <summary>
@@ -327,7 +329,7 @@ public static class Scenes
         initiation.overloadEffectObj = Host.MakePrefab(Inactive(Art("OverloadEffect", null)));
         systems.AddComponent<SysInput>().currGameState = ComGameStats.GameStates.Ingame;
         systems.AddComponent<SysMovement>().landedParticles = Effect("LandedDust", 0.5f);
-        systems.AddComponent<SysAbilities>();
+        systems.AddComponent<SysAbilities>().randomColorOverTime = true;
         systems.AddComponent<SysCollisions>();
         systems.AddComponent<SysColorChange>();
         systems.AddComponent<SysColorAffection>();

@@ -80,7 +80,10 @@ public class CustomAnimation : MonoBehaviour
 
   private void Place(float share)
   {
-    animatedTransform.localPosition = restPosition + movementVector * share;
-    animatedTransform.localScale = restScale + Vector3.Scale(restScale, scaleVector) * share;
+    // Only what the animation changes is written, so others may move or size it meanwhile.
+    if (movementVector != Vector3.zero)
+      animatedTransform.localPosition = restPosition + movementVector * share;
+    if (scaleVector != Vector3.zero)
+      animatedTransform.localScale = restScale + Vector3.Scale(restScale, scaleVector) * share;
   }
 }

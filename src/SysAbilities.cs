@@ -243,7 +243,8 @@ public class SysAbilities : GameSystem {
 	{
 		respawnCom.unlocking = true;
 		yield return new WaitForSeconds(respawnLockTime);
-		// Rechecked after the wait; if the point is yellow at this moment, it stays taken.
+		// Rechecked after the wait; if the point is yellow at this moment, it stays taken until
+		// a later wait finds its ground no longer yellow.
 		if(respawnCom.linkedColorContainer.currActiveColor != ComColorContainer.Color.yellow)
 		{
 		print("Unlocked " + respawnCom.linkedColorContainer.name);
@@ -253,6 +254,7 @@ public class SysAbilities : GameSystem {
 		else
 		{
 		print("Color missmatch for unlock");	
+		respawnCom.unlocking = false;
 		}
 	}
 	

@@ -258,7 +258,8 @@ public class SysCollisions : GameSystem
 
         //Exception for PLAYER OBJECT
         //Because Physics OverlapSphere not immediately updated after collision occurred
-        if (searchData.searchingObj.tag == "Player" 
+        if (searchData.returnEvent == CEventType.PlayerHits
+            && searchData.searchingObj.tag == "Player" 
             && searchData.searchingObj.GetComponent<ComMovement>().collisionObject != null 
             && searchData.searchingObj.GetComponent<ComMovement>().collisionObject.GetComponent<ComColorContainer>().currActiveColor != ComColorContainer.Color.never)
         {

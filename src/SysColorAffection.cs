@@ -180,19 +180,19 @@ public class SysColorAffection : GameSystem
 						{
 							ComColorContainer objColor = objCollision.GetComponent<ComColorContainer>();
 
-							// The stats are reset to base values each frame before the colour is
-							// applied, which keeps effects from stacking from one frame to the
-							// next.
-							movementCom.currMoveSpeed = movementCom.moveSpeed;
-							movementCom.jumpVelocity = movementCom.baseJumpVelocity;
-							abilitiesCom.globalCDMax = abilitiesCom.baseGlobalCDMax;
-							runAnimCompo.runAnimSpeed = 1;
-
 							// Per-frame colour effects run only when dontUseColors is true.
-							// Otherwise the stats stay at base, and buffs come only from the
-							// ActivateBuff and DeactivateBuff events.
+							// Otherwise buffs come only from the ActivateBuff and
+							// DeactivateBuff events.
 							if (dontUseColors)
 							{
+								// The stats are reset to base values each frame before the colour is
+								// applied, which keeps effects from stacking from one frame to the
+								// next.
+								movementCom.currMoveSpeed = movementCom.moveSpeed;
+								movementCom.jumpVelocity = movementCom.baseJumpVelocity;
+								abilitiesCom.globalCDMax = abilitiesCom.baseGlobalCDMax;
+								runAnimCompo.runAnimSpeed = 1;
+
 								switch (objColor.currActiveColor)
 								{
 

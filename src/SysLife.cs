@@ -125,10 +125,9 @@ public class SysLife : GameSystem
 		int j = 1;
 		
 		int number = Random.Range(0,allRespawns.Length);
-		// Because && binds tighter than ||, j only caps rerolls caused by being closer than
-		// minDistToKing. A taken point is always rerolled. Example: with 5 points, at most 3 extra
-		// rerolls are made for distance.
-		while(allRespawns[number].GetComponent<ComRespawn>().taken || (allRespawns[number].transform.position - kingPos).magnitude < minDistToKing && j < allRespawns.Length-1){
+		// A point that is taken or closer than minDistToKing is rerolled, and j caps every
+		// reroll. Example: with 5 points, at most 3 rerolls are made.
+		while((allRespawns[number].GetComponent<ComRespawn>().taken || (allRespawns[number].transform.position - kingPos).magnitude < minDistToKing) && j < allRespawns.Length-1){
 			number = Random.Range(0,allRespawns.Length);
 			j++;
 		}

@@ -122,7 +122,9 @@ public class MatchEndTests
         Play.Match(0, 20, "magenta", "cyan");
         ComGUIStats gui = Play.Get<ComGUIStats>("GameManager");
         Assert.True(gui.markers[0].activeSelf);
-        Play.Wait(5f);
+        Play.Wait(0.2f);
+        Assert.Equal(Play.Players[0].GetComponent<ComPlayerStats>().currKRScore * 0.9f - 10, gui.scores[0].transform.position.x, 3);
+        Play.Wait(4.8f);
         float score = Play.Players[0].GetComponent<ComPlayerStats>().currKRScore;
         Assert.Equal("5", gui.scoresTxt[0].text);
         Assert.Equal(score * 0.9f - 10, gui.scores[0].transform.position.x, 3);
@@ -160,14 +162,13 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 25: with randomColorOverTime on, five of the six platforms get a random primary colour every 10 s.
+    /// Job 25: Level1 turns randomColorOverTime on, so five of the six platforms get a random primary colour every 10 s.
     /// </summary>
     [Fact]
     public void RandomRecolourPaintsFivePlatformsEveryTenSeconds()
     {
         Play.LoadMatch(0, 100, "magenta");
         Play.Frame();
-        Play.Game.SystemManager.GetSystem<SysAbilities>().randomColorOverTime = true;
         List<DataColorChange> batches = new List<DataColorChange>();
         Play.Game.EventManager.RegisterListener(CEventType.ObjectsChangeColor, e => batches.Add((DataColorChange)e.EventData));
         Play.Wait(13.9f);
@@ -181,29 +182,32 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Rules of jobs 22 and 25: a dying player goes to the one point not taken, which is then taken; a point unlocks
-    /// after respawnLockTime unless its ground is yellow.
+    /// Rules of jobs 22 and 25: with every point taken a dying player still respawns on one; a point unlocks after
+    /// respawnLockTime unless its ground is yellow then, and after one more lock time once it is no longer yellow.
     /// </summary>
     [Fact]
-    public void RespawnTakesTheFreePointWhichUnlocksUnlessItsGroundIsYellow()
+    public void RespawnWithEveryPointTakenAndUnlockAfterTheGroundWasYellow()
     {
         Play.Match(0, 100, "magenta", "cyan");
         ComRespawn[] points = Play.Stats.respawnPoints.Select(r => r.GetComponent<ComRespawn>()).ToArray();
         ComRespawn free = points.Single(p => p.transform.position.x == -12), onYellow = points.Single(p => p.transform.position.x == -7);
         foreach (ComRespawn point in points)
         {
-            point.taken = point != free;
+            point.taken = true;
         }
+        Play.Frame();
         onYellow.linkedColorContainer.currActiveColor = ComColorContainer.Color.yellow;
         Play.Place(Play.Players[1], 0, -31);
-        Play.Frame();
-        Assert.Equal(-12, Play.Players[1].transform.position.x);
-        Assert.True(free.taken);
-        Play.Wait(2.8f);
-        Assert.True(free.taken);
-        Play.Wait(0.3f);
+        Assert.True(System.Threading.Tasks.Task.Run(Play.Frame).Wait(5000), "the frame did not end");
+        Assert.Contains(points, p => p.transform.position.x == Play.Players[1].transform.position.x);
+        Play.Wait(3.1f);
         Assert.False(free.taken);
         Assert.True(onYellow.taken);
+        onYellow.linkedColorContainer.currActiveColor = ComColorContainer.Color.magenta;
+        Play.Wait(2.8f);
+        Assert.True(onYellow.taken);
+        Play.Wait(0.3f);
+        Assert.False(onYellow.taken);
     }
 
     /// <summary>
@@ -270,6 +274,7 @@ public class MatchEndTests
         GameObject camera = new GameObject("PlayerCam2");
         camera.AddComponent<ComCamera>();
         Play.Stats.playerCams[1] = camera;
+        Play.Place(Play.Players[1], 18);
         Play.Wait(7f);
         Assert.Equal(Play.Players[1].transform.position.x, camera.transform.position.x, 0);
         Play.Hold("P2_Horizontal", -1, 2f);

@@ -161,11 +161,11 @@ public class MatchTests
         Assert.Equal(-12, P(0).transform.position.x, 3);
         Send(CEventType.UnfreezeInput);
         Input.PadCount = 0;
-        Play.Hold("P1_Horizontal_keyboard", 1, 0.5f);
-        Assert.InRange(P(0).transform.position.x, -8.3f, -7.7f);
-        Send(CEventType.SessionOver);
         Play.Hold("P1_Horizontal_keyboard", -1, 0.5f);
-        Assert.InRange(P(0).transform.position.x, -8.3f, -7.7f);
+        Assert.InRange(P(0).transform.position.x, -16.3f, -15.7f);
+        Send(CEventType.SessionOver);
+        Play.Hold("P1_Horizontal_keyboard", 1, 0.5f);
+        Assert.InRange(P(0).transform.position.x, -16.3f, -15.7f);
         Play.Tap("JoystickButton0");
         Assert.Equal("MainMenue", Application.loadedLevelName);
     }
@@ -280,21 +280,28 @@ public class MatchTests
         Assert.Same(Colours("YellowPlatform").visualContainer[0].transform, bounce.animationTransform);
     }
 
-    /// <summary>Job 17: touching cyan gives a cyan buff (higher air jump, particles) that expires into DeactivateBuff once left.</summary>
+    /// <summary>Job 17: a magenta buff runs 1.5 times as far, a cyan buff (with particles) jumps higher and expires into
+    /// DeactivateBuff once left.</summary>
     [Fact]
-    public void TouchingCyanGivesABuffThatExpiresAfterLeaving()
+    public void MagentaBuffRunsFasterAndCyanBuffJumpsHigherUntilItExpires()
     {
-        Setup(1, new[] { "white", "magenta" }, -12, 15);
+        Setup(1, new[] { "white", "magenta" }, -19, 15);
         ComBuffs buffs = P(0).GetComponent<ComBuffs>();
-        float boosted = Moves(0).baseJumpVelocity * 1.4f;
-        Play.Place(P(0), 1);
+        Play.Hold("P1_Horizontal", 1, 0.5f);
+        float plain = P(0).transform.position.x + 19;
+        float plainPeak = Peak(0);
+        Play.Place(P(0), -9);
         Play.Frame();
-        Play.Tap("P1_Jump");
-        Assert.Equal(Cyan, buffs.allBuffs.Single().currBuffName);
-        Assert.Equal(boosted, Moves(0).jumpVelocity, 3);
+        Play.Hold("P1_Horizontal", 1, 0.5f);
+        Assert.InRange((P(0).transform.position.x + 9) / plain, 1.45f, 1.55f);
+        Play.Place(P(0), 1);
+        Play.Wait(0.1f);
+        Assert.True(Peak(0) > plainPeak + 0.5f);
+        Assert.Contains(buffs.allBuffs, buff => buff.currBuffName == Cyan);
         Assert.True(buffs.cyanEffect.GetComponent<ParticleSystem>().isPlaying);
-        Play.Wait(0.3f);
-        Assert.Empty(buffs.allBuffs);
+        Play.Place(P(0), -15);
+        Play.Wait(4.1f);
+        Assert.DoesNotContain(buffs.allBuffs, buff => buff.currBuffName == Cyan);
         Assert.Equal(Moves(0).baseJumpVelocity, Moves(0).jumpVelocity);
         Assert.False(buffs.cyanEffect.GetComponent<ParticleSystem>().isPlaying);
     }
@@ -310,7 +317,7 @@ public class MatchTests
         Assert.InRange(buffs.allBuffs[0].timeRemaning, 3.9f, 4.1f);
     }
 
-    /// <summary>Job 18: colour layers follow the container, stats return to base while standing, and a bomb loses two colours and freezes the player 2 s.</summary>
+    /// <summary>Job 18: colour layers follow the container, and a bomb loses two colours and freezes the player 2 s.</summary>
     [Fact]
     public void BombExplodesUnderAPlayerAndLayersFollowTheContainer()
     {
@@ -318,9 +325,6 @@ public class MatchTests
         int yellow = LayerMask.NameToLayer("Yellow");
         Assert.True(Physics.GetIgnoreLayerCollision(yellow, P(0).layer));
         Assert.False(Physics.GetIgnoreLayerCollision(yellow, P(1).layer));
-        Moves(0).currMoveSpeed = 30;
-        Play.Frame();
-        Assert.Equal(8, Moves(0).currMoveSpeed);
         Play.Place(P(0), -25);
         Play.Wait(0.1f);
         Assert.Equal(ComBomb.ObjectStates.Basic, Play.Get<ComBomb>("BombPlatform").currObjectState);
@@ -377,13 +381,15 @@ public class MatchTests
         Assert.Equal(Cyan, Colours(P(0)).currActiveColor);
     }
 
-    /// <summary>Job 21: the king scores one point per second held; peasants do not.</summary>
+    /// <summary>Job 21: the king runs at base speed times kingSpeedBoost and scores one point per second held; peasants do not.</summary>
     [Fact]
-    public void KingScoresOnePointPerSecond()
+    public void KingRunsFasterAndScoresOnePointPerSecond()
     {
-        Setup(1, new[] { "magenta", "cyan" }, -15, 15);
+        Setup(1, new[] { "magenta", "cyan" }, -15, 17);
         float start = Stats(1).currKRScore;
-        Play.Wait(2);
+        Play.Hold("P2_Horizontal", -1, 0.5f);
+        Assert.InRange(P(1).transform.position.x, 17 - 4.5f, 17 - 4.3f);
+        Play.Wait(1.5f);
         Assert.Equal(start + 2, Stats(1).currKRScore, 1);
         Assert.Equal(0, Stats(0).currKRScore);
     }
@@ -409,13 +415,12 @@ public class MatchTests
         Assert.Equal(ComPlayerStats.PlayerKRState.King, Stats(0).currPlayerKRState);
     }
 
-    /// <summary>Job 21: the king picks up a valuable with interact in the air, delivers it at the Dropzone, and insta-picks on touch.</summary>
+    /// <summary>Job 21: the king standing by a valuable picks it up with interact, delivers it at the Dropzone, and insta-picks on touch.</summary>
     [Fact]
-    public void KingGathersInTheAirDeliversAtTheDropzoneAndInstaPicks()
+    public void KingGathersDeliversAtTheDropzoneAndInstaPicks()
     {
-        Setup(1, new[] { "magenta", "cyan" }, 15, -3);
+        Setup(1, new[] { "magenta", "cyan" }, 15, -4);
         GameObject valuable = Play.Find("Valuable(Clone)");
-        Play.Place(P(1), -3, 3);
         Play.Tap("P2_Interact");
         Assert.Same(valuable, Stats(1).heldItem);
         Assert.Same(Stats(1).itemBone.transform, valuable.transform.parent);

@@ -103,12 +103,18 @@ public class MenuTests
         Assert.True(source.loop && source.isPlaying);
     }
 
-    /// <summary>Job 4: confirm on the join entry opens the light and panels; paging sets the colour.</summary>
+    /// <summary>Job 4: a stick push before joining is harmless; confirm on the join entry opens the light and panels; paging
+    /// sets the colour.</summary>
     [Fact]
     public void JoiningOpensThePanelAndPagingPicksAColour()
     {
-        Join(1);
+        Play.Start("CharacterSelection");
+        Play.Wait(0.1f);
+        Page("P1_Vertical", -1);
         ComCharSelInfo p1 = Panel(1);
+        Assert.True(p1.currentActiveElement.graphicsActive.activeSelf);
+        Tap("_Jump", 1);
+        Play.Wait(0.3f);
         Assert.False(p1.joinElement.activeSelf);
         Assert.True(p1.joinedElements.activeSelf && p1.GUIElements.activeSelf && p1.infoValid);
         Assert.True(p1.spot.spotAngle >= 40);
