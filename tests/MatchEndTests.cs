@@ -186,7 +186,7 @@ public class MatchEndTests
     /// respawnLockTime unless its ground is yellow then, and after one more lock time once it is no longer yellow.
     /// </summary>
     [Fact]
-    public void RespawnWithEveryPointTakenAndUnlockAfterTheGroundWasYellow()
+    public async System.Threading.Tasks.Task RespawnWithEveryPointTakenAndUnlockAfterTheGroundWasYellow()
     {
         Play.Match(0, 100, "magenta", "cyan");
         ComRespawn[] points = Play.Stats.respawnPoints.Select(r => r.GetComponent<ComRespawn>()).ToArray();
@@ -198,7 +198,8 @@ public class MatchEndTests
         Play.Frame();
         onYellow.linkedColorContainer.currActiveColor = ComColorContainer.Color.yellow;
         Play.Place(Play.Players[1], 0, -31);
-        Assert.True(System.Threading.Tasks.Task.Run(Play.Frame).Wait(5000), "the frame did not end");
+        System.Threading.Tasks.Task frame = System.Threading.Tasks.Task.Run(Play.Frame);
+        Assert.Same(frame, await System.Threading.Tasks.Task.WhenAny(frame, System.Threading.Tasks.Task.Delay(5000)));
         Assert.Contains(points, p => p.transform.position.x == Play.Players[1].transform.position.x);
         Play.Wait(3.1f);
         Assert.False(free.taken);
