@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Xml;
 using UnityEngine;
 using Xunit;
@@ -186,7 +187,7 @@ public class MatchEndTests
     /// respawnLockTime unless its ground is yellow then, and after one more lock time once it is no longer yellow.
     /// </summary>
     [Fact]
-    public async System.Threading.Tasks.Task RespawnWithEveryPointTakenAndUnlockAfterTheGroundWasYellow()
+    public async Task RespawnWithEveryPointTakenAndUnlockAfterTheGroundWasYellow()
     {
         Play.Match(0, 100, "magenta", "cyan");
         ComRespawn[] points = Play.Stats.respawnPoints.Select(r => r.GetComponent<ComRespawn>()).ToArray();
@@ -198,8 +199,8 @@ public class MatchEndTests
         Play.Frame();
         onYellow.linkedColorContainer.currActiveColor = ComColorContainer.Color.yellow;
         Play.Place(Play.Players[1], 0, -31);
-        System.Threading.Tasks.Task frame = System.Threading.Tasks.Task.Run(Play.Frame);
-        Assert.Same(frame, await System.Threading.Tasks.Task.WhenAny(frame, System.Threading.Tasks.Task.Delay(5000)));
+        Task frame = Task.Run(Play.Frame);
+        Assert.Same(frame, await Task.WhenAny(frame, Task.Delay(5000)));
         Assert.Contains(points, p => p.transform.position.x == Play.Players[1].transform.position.x);
         Play.Wait(3.1f);
         Assert.False(free.taken);
