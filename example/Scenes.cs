@@ -270,8 +270,6 @@ public static class Scenes
         GameObject level = Obj("Level");
         GameObject bomb = Platform(level, "BombPlatform", -25, 0, 10, ComColorContainer.Color.magenta);
         bomb.AddComponent<ComBomb>().currObjectState = ComBomb.ObjectStates.Bomb;
-        // An explosion takes two colours from the bomb, so it holds two.
-        bomb.GetComponent<ComColorContainer>().container.Insert(0, ComColorContainer.Color.cyan);
         Platform(level, "WhitePlatform", -15, 0, 10, ComColorContainer.Color.white);
         Platform(level, "MagentaPlatform", -5, 0, 10, ComColorContainer.Color.magenta);
         Platform(level, "CyanPlatform", 5, 0, 10, ComColorContainer.Color.cyan);

@@ -13,6 +13,10 @@ public class ComMovement : MonoBehaviour
   public int direction;
   public float currMoveSpeed, moveSpeed, baseMoveSpeed;
   public float jumpVelocity, baseJumpVelocity, jumpHeight, jumpAscendTime;
+  /// <summary>
+  /// How long this player's held jump has risen since it left the ground.
+  /// </summary>
+  public float playerLeftGround;
   public int maxJumpCount, jumpCount;
   public float localGravity;
   public int currLayerMask;

@@ -28,6 +28,11 @@ public class SysAim : GameSystem {
 		float lfSphereSize = 5f;// Bubble around Player
 		int layerMask =  1 << LayerMask.NameToLayer("Level"); 
 		Collider[] lcoCollObjects = Physics.OverlapSphere (lVec3PlayerPos, lfSphereSize, layerMask);
+		// With nothing in reach there is nothing to hit.
+		if(lcoCollObjects.Length == 0)
+		{
+			return;
+		}
 		//Detetecing Environment that needs to be colored
 		Collider lcoOptCollider = lcoCollObjects[0];
 		for (int i = 0; i < lcoCollObjects.Length; i++)

@@ -142,9 +142,8 @@ public class SysCharacterSelection : GameSystem {
 	}
 	
 	private void UnGrayOtherPossibles(int oldHeadID, int thisPlayerNr){//entgraut den Kopf der neben dem Spieler war, der aber nun einen anderen Kopf eingestellt hat
-		// Only the first playersNeededForGame slots are scanned, which matches join order only if
-		// players join in slot order.
-		for(int i = 0; i < playersNeededForGame; i++){
+		// All four slots are scanned, as CheckIfAlreadyUsed does, whatever order the players joined in.
+		for(int i = 0; i < 4; i++){
 			if(charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().headID == oldHeadID  && i != thisPlayerNr){
 				charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().Grayouter.SetActive(false);
 				charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().confirm.SetActive(true);
@@ -225,10 +224,9 @@ public class SysCharacterSelection : GameSystem {
 	}
 	
 	private string fMakeXML(string vsFileName){//Erstellen eines XmlDokuments mit Datumsbezeichnung und den Haupznoden 
-		// The name is the base name followed by day, month, year, hour, minute and second with no
-		// separators or padding, so 1 Dec 2024 9:05:07 gives "GameInformation1122024957", and
-		// different moments can yield the same name.
-		string fsFileName = string.Concat(vsFileName, System.DateTime.Now.Day, System.DateTime.Now.Month, System.DateTime.Now.Year, System.DateTime.Now.Hour, System.DateTime.Now.Minute, System.DateTime.Now.Second);
+		// The name is the base name followed by day, month, year, hour, minute and second, each
+		// padded, so 1 Dec 2024 9:05:07 gives "GameInformation01122024090507".
+		string fsFileName = string.Concat(vsFileName, System.DateTime.Now.ToString("ddMMyyyyHHmmss"));
 		XmlDocument fxmlDoc = new XmlDocument();//erstellen eines XmlDocuments
 		// The timestamped file name doubles as the root element name; it starts with letters from
 		// the base name, which keeps it a valid XML element name.

@@ -389,9 +389,8 @@ public class SysCollisions : GameSystem
 
         Vector2 nearest;
 
-        // The returned values are not one consistent metric. Corner regions return a Euclidean
-        // distance, side regions return a signed axis offset that can be negative, and inside the
-        // box returns 0. Smaller values therefore win in SearchForNearest.
+        // Corner regions return the distance to the corner, side regions the gap to that side, and
+        // inside the box returns 0. Smaller values win in SearchForNearest.
         if (calcPlayerPosition.x < objectExtents[0].x)
         {
             //Left = ...
@@ -405,7 +404,7 @@ public class SysCollisions : GameSystem
                     return (nearest - calcPlayerPosition).magnitude;
                 case "middle":
                     print("MiddleLeft");
-                    return calcPlayerPosition.x - (box.size.x / 2);
+                    return objectExtents[0].x - calcPlayerPosition.x;
                 case "top":
                     print("TopLeft"); 
                     nearest = new Vector2(objectExtents[0].x, objectExtents[0].y); 
@@ -419,7 +418,7 @@ public class SysCollisions : GameSystem
             {
                 case "bottom":
                     print("BottomRight"); 
-                    nearest = new Vector2(objectExtents[1].x, objectExtents[0].y); 
+                    nearest = new Vector2(objectExtents[1].x, objectExtents[1].y); 
                     return (nearest - calcPlayerPosition).magnitude;
                 case "middle":
                     print("MiddleRight");
@@ -437,7 +436,7 @@ public class SysCollisions : GameSystem
             {
                 case "bottom":
                     print("BottomMiddle");
-                    return calcPlayerPosition.x - (box.size.x / 2);
+                    return objectExtents[1].y - calcPlayerPosition.y;
                 case "middle":
                     print("MiddleMiddle"); 
                     return 0;

@@ -295,7 +295,7 @@ public class SysColorAffection : GameSystem
         //Effect betreffenden Spieler + Bombe
         this.Game.EventManager.QueueEvent(CEventType.BombExplodes, new DataColorLoss()
         {
-            player = bombObj
+            player = locPlayer
         });
         this.Game.EventManager.QueueEvent(CEventType.BombExplodes, new DataColorLoss()
         {

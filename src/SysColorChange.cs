@@ -229,7 +229,7 @@ public class SysColorChange : GameSystem {
     /// <summary>
     /// Removes one colour from the end of the player's container. If the last entry is gold, the
     /// one before it is removed instead, so gold stays. For example, [magenta, cyan, gold] becomes
-    /// [magenta, gold]. The container needs two entries when it ends in gold and one otherwise.
+    /// [magenta, gold], and [gold] stays as it is.
     /// </summary>
     void ProcessColorLoss(CEvent e) {
         DataColorLoss data = e.EventData as DataColorLoss;
@@ -237,7 +237,9 @@ public class SysColorChange : GameSystem {
         ComColorContainer playerColors = data.player.GetComponent<ComColorContainer>();
         //removes last color in container
         if(playerColors.container[playerColors.container.Count - 1] == ComColorContainer.Color.gold) {
-            playerColors.container.RemoveAt(playerColors.container.Count - 2);
+            if(playerColors.container.Count > 1) {
+                playerColors.container.RemoveAt(playerColors.container.Count - 2);
+            }
         } else {
             playerColors.container.RemoveAt(playerColors.container.Count - 1);
         }
@@ -245,12 +247,14 @@ public class SysColorChange : GameSystem {
         //checks what color should be the new active one
         if(playerColors.container.Count > 0) {
             // The active colour is kept while it is still in the container. Otherwise it becomes
-            // the last remaining entry, and an empty container reverts to white.
+            // the last remaining entry, and an emptied container holds white again, as a player
+            // who starts white does.
             if(playerColors.container.Contains(playerColors.currActiveColor) == false) {
                 playerColors.currActiveColor = playerColors.container[playerColors.container.Count - 1];
             }
         } else {
             playerColors.currActiveColor = ComColorContainer.Color.white;
+            playerColors.container.Add(ComColorContainer.Color.white);
         }
 
         //sends change event for visuals

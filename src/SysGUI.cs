@@ -131,7 +131,8 @@ public class SysGUI : GameSystem {
 
     void UpdateScoreRace(int playerNr) {
         Vector3 raceDist = allPlayers[playerNr].GetComponent<ComPlayerStats>().currKRScore / gameStatsCom.winCondition * (raceTrack.collider.bounds.extents * 1.8f) - raceTrack.collider.bounds.extents;
-        guiStatsCom.scores[playerNr].transform.position = new Vector3(raceTrack.transform.position.x + raceDist.x, raceTrack.transform.position.y + guiStatsCom.markers[0].GetComponent<AnimatedSprite>().spriteHeight / 9.5f);
+        // The score keeps its z, which the crown logic sets to layer the king's score in front.
+        guiStatsCom.scores[playerNr].transform.position = new Vector3(raceTrack.transform.position.x + raceDist.x, raceTrack.transform.position.y + guiStatsCom.markers[0].GetComponent<AnimatedSprite>().spriteHeight / 9.5f, guiStatsCom.scores[playerNr].transform.position.z);
         guiStatsCom.scoresTxt[playerNr].text = Mathf.Floor(allPlayers[playerNr].GetComponent<ComPlayerStats>().currKRScore).ToString();
         // The glitter follows whichever score changed last, 4 units further along z.
         playerGlitter.transform.position = new Vector3(guiStatsCom.scores[playerNr].transform.position.x, guiStatsCom.scores[playerNr].transform.position.y, guiStatsCom.scores[playerNr].transform.position.z + 4f);

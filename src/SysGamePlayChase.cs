@@ -455,8 +455,8 @@ public class SysGamePlayChase : GameSystem
 		
 		// This gives the relative growth that adds 4 units to each horizontal side. For example,
 		// with size.x = 2: (4+2)/2 = 3, and subtracting one leaves 2, so the width grows by 200%.
-		// Y is zeroed first and stays at 0 after the subtraction, so height is never animated.
-		scaleVector = new Vector3((4.0f + currObjSize.x) / currObjSize.x, 0, (4.0f + currObjSize.z) / currObjSize.z);
+		// Y starts at 1 and is 0 after the subtraction, so height is never animated.
+		scaleVector = new Vector3((4.0f + currObjSize.x) / currObjSize.x, 1, (4.0f + currObjSize.z) / currObjSize.z);
 		scaleVector -= Vector3.one;
 		
 		currAnimation.scaleVector = scaleVector;
@@ -482,7 +482,7 @@ public class SysGamePlayChase : GameSystem
 			{
 				// Get distance - substract half of collider, have to add margin
 				distX = Mathf.Abs(currObj.transform.position.x - collPlayer.transform.position.x) - (currObj.GetComponent<BoxCollider>().size.x / 2.0f);
-				distZ = Mathf.Abs(currObj.transform.position.z - collPlayer.transform.position.z) - (currObj.GetComponent<BoxCollider>().size.y / 2.0f);
+				distZ = Mathf.Abs(currObj.transform.position.z - collPlayer.transform.position.z) - (currObj.GetComponent<BoxCollider>().size.z / 2.0f);
 			
 				if (distX < princessLength && distZ < princessLength)
 				{
@@ -568,10 +568,12 @@ public class SysGamePlayChase : GameSystem
 		playerStats.heldItem = item;
 		item.transform.parent = playerStats.itemBone.transform;
 		item.transform.localPosition = Vector3.zero;
-		// The collider is disabled and made a trigger while carried. DropItem reverses both and
+		// The collider is disabled and made a trigger while carried, and the Rigidbody of an
+		// earlier drop is removed so the item stays on the bone. DropItem reverses all three and
 		// adds a Rigidbody so the item falls.
 		item.collider.enabled = false;
 		item.collider.isTrigger = true;
+		Destroy(item.rigidbody);
 	}
 
 	private void DropItem(CEvent e)

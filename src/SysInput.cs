@@ -19,6 +19,8 @@ public class SysInput : GameSystem
 	private ComGameStats gameStatsCom;
 	
 	public ComGameStats.GameStates currGameState = ComGameStats.GameStates.Ingame;
+	// The state to go back to when the pause ends.
+	private ComGameStats.GameStates stateBeforePause;
 	
 	private bool GameInput = true;
 	
@@ -66,10 +68,11 @@ public class SysInput : GameSystem
 			// while input is frozen.
 			if(Input.GetButtonDown("PauseMenue")){
 				if(Game.Running){
+					stateBeforePause = currGameState;
 					currGameState = ComGameStats.GameStates.IngamePause;
 					Game.PauseGame();
 				}else if(!Game.Running){
-					currGameState = ComGameStats.GameStates.Ingame;
+					currGameState = stateBeforePause;
 					Game.ResumeGame();
 				}
 			}

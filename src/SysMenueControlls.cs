@@ -99,8 +99,14 @@ public class SysMenueControlls : GameSystem
                     Game.EventManager.QueueEvent(charSelInfoCom.confirmEvent, new DataPlayerInfoMenue { playerNr = i - 1 });
                     Game.EventManager.QueueEvent(CEventType.PlayMenueOption);
 
-                    charSelInfoCom.GUIElements.SetActive(true);
-                    charSelInfoCom.undo.SetActive(false);
+                    if (charSelInfoCom.GUIElements != null)
+                    {
+                        charSelInfoCom.GUIElements.SetActive(true);
+                    }
+                    if (charSelInfoCom.undo != null)
+                    {
+                        charSelInfoCom.undo.SetActive(false);
+                    }
 
                     charSelInfoCom.playerReady = false;
                     return;
@@ -322,13 +328,13 @@ public class SysMenueControlls : GameSystem
     #region COROUTINES
 
     /// <summary>
-    /// Reopens vertical movement after waitDuration unless the player readied in the meantime. One
-    /// coroutine is started per cursor step.
+    /// Reopens vertical movement after waitDuration unless the player readied or turned a switch on
+    /// in the meantime. One coroutine is started per cursor step.
     /// </summary>
     IEnumerator WaitForInput(ComCharSelInfo charSelInfoCom)
     {
         yield return new WaitForSeconds(waitDuration);
-        if (!charSelInfoCom.playerReady)
+        if (!charSelInfoCom.playerReady && !(charSelInfoCom.currentActiveElement.currMenueElementType == MenueElement.MenueElementType.Switch && charSelInfoCom.currentActiveElement.currentOption == 1))
         {
             charSelInfoCom.canMoveVertical = true;
         }

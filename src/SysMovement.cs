@@ -18,7 +18,6 @@ public class SysMovement : GameSystem {
 	private float verticalSpeed;
 
 	private float gravity;
-	private float playerLeftGround;
 	private float jumpAscendTime;
 	private float jumpVelocity;
 
@@ -164,7 +163,7 @@ public class SysMovement : GameSystem {
                 comPlayerMov.jumpCount++;
                 vecMove.y = comPlayerMov.jumpVelocity;
 
-                playerLeftGround = 0;
+                comPlayerMov.playerLeftGround = 0;
 
                 Game.EventManager.QueueEvent(CEventType.PlayJump, new DataSendGO { affectedObjects = new GameObject[1] { currPlayer } });
             }
@@ -180,9 +179,9 @@ public class SysMovement : GameSystem {
             {
                 // Holding jump extends the rise for up to jumpAscendTime, adding a tenth of
                 // jumpVelocity per second, and cuts gravity to 80%.
-                if (playerLeftGround < currPlayer.GetComponent<ComMovement>().jumpAscendTime)
+                if (comPlayerMov.playerLeftGround < currPlayer.GetComponent<ComMovement>().jumpAscendTime)
                 {
-                    playerLeftGround += Time.deltaTime;
+                    comPlayerMov.playerLeftGround += Time.deltaTime;
                     vecMove.y += comPlayerMov.jumpVelocity * 0.1f * Time.deltaTime;
                 }
 

@@ -26,7 +26,7 @@ public class sCapturePosition : MonoBehaviour {
 		// session's document and replay reads only steps captured in it.
 		vsXML = fMakeXML(vasCapturedObjects, vsFileName);
 		vxmlDoc = new XmlDocument();
-		vxmlDoc.Load("C:\\Users\\PlayerOne\\Dropbox\\GameDesign\\Chase\\Chase - UnityProject\\Replays\\"+vsXML+".xml");
+		vxmlDoc.Load(Application.dataPath + "/Replays/"+vsXML+".xml");
 		XmlNodeList CaptureDatalist = vxmlDoc.GetElementsByTagName("ReplayData");
 		// fMakeXML writes exactly one ReplayData node, so this ends up holding that node.
 		foreach(XmlNode lvnCaptureDataNode in CaptureDatalist)
@@ -53,10 +53,10 @@ public class sCapturePosition : MonoBehaviour {
 
 	string fMakeXML(string[] lvasCapturingObject, string vsFileName)
 	{
-		// The time parts are joined without padding or separators. The result also becomes the
+		// The time parts are padded and joined without separators. The result also becomes the
 		// root element name, so vsFileName must start with a letter or underscore or CreateElement
 		// throws.
-		string lvsRecordTime = vsFileName+DateTime.Now.Day.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Year.ToString() + DateTime.Now.Hour.ToString() + DateTime.Now.Minute.ToString() + DateTime.Now.Second.ToString();
+		string lvsRecordTime = vsFileName+DateTime.Now.ToString("ddMMyyyyHHmmss");
 		XmlDocument xmlDoc1 = new XmlDocument();
 		XmlNode rootNode = xmlDoc1.CreateElement(lvsRecordTime);
 		XmlNode MainDataRootNode = xmlDoc1.CreateElement("MainData"); //Everything relevant to recordingData
@@ -85,7 +85,8 @@ public class sCapturePosition : MonoBehaviour {
 
 		xmlDoc1.AppendChild(rootNode);
 		
-		xmlDoc1.Save("C:\\Users\\PlayerOne\\Dropbox\\GameDesign\\Chase\\Chase - UnityProject\\Replays\\"+lvsRecordTime+".xml");
+		System.IO.Directory.CreateDirectory(Application.dataPath + "/Replays");
+		xmlDoc1.Save(Application.dataPath + "/Replays/"+lvsRecordTime+".xml");
 		return lvsRecordTime;
 
 
@@ -98,9 +99,12 @@ public class sCapturePosition : MonoBehaviour {
 		// prepared before replay is started.
 		capturedObjectsArray = GetComponent<ComGameStats>().playerStatsHolder;
 
+		// A press of P while capturing starts no second coroutine on the same document and counter.
+		if(!vbCapture)
+		{
 		vbCapture = true;
-		// Each press of P starts another coroutine that writes to the same document and counter.
 		StartCoroutine(fCapture());
+		}
 	}
 
 	IEnumerator fCapture()  // Coroutine itself is kinda like a little script that what has to be happening
@@ -134,7 +138,7 @@ public class sCapturePosition : MonoBehaviour {
 			}
 			// The whole file is rewritten on every step, so stopping with J leaves every finished
 			// step on disk.
-			vxmlDoc.Save("C:\\Users\\PlayerOne\\Dropbox\\GameDesign\\Chase\\Chase - UnityProject\\Replays\\"+vsXML+".xml");
+			vxmlDoc.Save(Application.dataPath + "/Replays/"+vsXML+".xml");
 			viCaptureIteration++;
 			print(viCaptureIteration);
 		}
@@ -191,19 +195,28 @@ public class sCapturePosition : MonoBehaviour {
 				print("At Step" + viReplayIteration + "Move to : "+ vvCurrentObjectPosition);
 				lvoCapturedObjects.transform.position = vvCurrentObjectPosition;
 			}
-			// This runs for as long as vbReplayLive stays true, including past the last recorded
-			// step.
+			// The replay ends after the last recorded step and starts from the first one next time.
 			viReplayIteration++;
+			if(viReplayIteration >= viCaptureIteration)
+			{
+				vbReplayLive = false;
+				viReplayIteration = 1;
+			}
 		}
 	}
 
 	void fReplayPreparations()
 	{
-		XmlNodeList lvRootOfCapturedLevel = vxmlDoc.GetElementsByTagName("ReplayData");
-		if(lvRootOfCapturedLevel != null)
+		// Replay needs a recorded step. O during a replay starts it over instead of running a second one.
+		XmlNodeList lvRootOfCapturedLevel = vxmlDoc.GetElementsByTagName("Step");
+		if(lvRootOfCapturedLevel.Count > 0)
 		{
+			viReplayIteration = 1;
+			if(!vbReplayLive)
+			{
 			vbReplayLive = true;
 			StartCoroutine(fReplay());
+			}
 		}
 		else
 		{

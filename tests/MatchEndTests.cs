@@ -285,13 +285,20 @@ public class MatchEndTests
 
     /// <summary>
     /// Job 30: PlayerAttemptColorChange makes SysAim hit the nearest Level object, so a magenta peasant paints the white
-    /// platform it stands on.
+    /// platform it stands on; with no Level object in reach nothing is hit and nothing fails.
     /// </summary>
     [Fact]
     public void AimSearchHitsTheNearestLevelObject()
     {
         Play.Match(0, 100, "magenta", "magenta");
         GameObject peasant = Play.Players[1];
+        Play.Place(peasant, -12, 20);
+        Play.Frame();
+        Assert.Empty(Play.Errors(() =>
+        {
+            Play.Game.EventManager.QueueEvent(CEventType.PlayerAttemptColorChange, new DataAim { player = peasant });
+            Play.Frame();
+        }));
         Play.Place(peasant, -12);
         Play.Frame();
         Play.Game.EventManager.QueueEvent(CEventType.PlayerAttemptColorChange, new DataAim { player = peasant });
@@ -332,8 +339,8 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 32: P captures the players' positions to the replay XML every interval, J stops after the step under way,
-    /// O replays the steps onto the players.
+    /// Job 32: P captures the players' positions to the replay XML in Assets/Replays every interval, J stops after the
+    /// step under way, O replays the steps onto the players and ends after the last step; O again starts over, once.
     /// </summary>
     [Fact]
     public void CaptureWritesStepsAndReplayPutsThePlayerBack()
@@ -359,6 +366,15 @@ public class MatchEndTests
         Assert.Equal(start, player.transform.position.x);
         Play.Wait(0.5f);
         Assert.Equal(10, player.transform.position.x);
+        Play.Wait(1f);
+        Play.Place(player, -5);
+        Play.Wait(0.5f);
+        Assert.Equal(-5, player.transform.position.x);
+        Play.Tap("O");
+        Play.Wait(0.25f);
+        Play.Tap("O");
+        Play.Wait(0.55f);
+        Assert.Equal(start, player.transform.position.x);
     }
 
     /// <summary>
@@ -391,6 +407,6 @@ public class MatchEndTests
 
     private static string[] Replays()
     {
-        return Directory.GetFiles(Directory.GetCurrentDirectory(), "*Replays*.xml");
+        return Directory.GetFiles(Path.Combine(Play.DataPath, "Replays"), "*.xml");
     }
 }

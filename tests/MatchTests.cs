@@ -149,7 +149,8 @@ public class MatchTests
         Assert.Equal("MainMenue", Application.loadedLevelName);
     }
 
-    /// <summary>Job 11: the dead zone, the keyboard axis without pads, frozen input, and after the session only button 0.</summary>
+    /// <summary>Job 11: the dead zone, the keyboard axis without pads, frozen input, and after the session, paused and resumed
+    /// or not, only button 0.</summary>
     [Fact]
     public void InputHonoursDeadZoneKeyboardFreezeAndSessionEnd()
     {
@@ -164,6 +165,8 @@ public class MatchTests
         Play.Hold("P1_Horizontal_keyboard", -1, 0.5f);
         Assert.InRange(P(0).transform.position.x, -16.3f, -15.7f);
         Send(CEventType.SessionOver);
+        Play.Tap("PauseMenue");
+        Play.Tap("PauseMenue");
         Play.Hold("P1_Horizontal_keyboard", 1, 0.5f);
         Assert.InRange(P(0).transform.position.x, -16.3f, -15.7f);
         Play.Tap("JoystickButton0");
@@ -220,6 +223,19 @@ public class MatchTests
         Assert.Equal(Play.Stats.white, Colours("MagentaPlatform").visualContainer[0].renderer.material.color);
     }
 
+    /// <summary>Job 13 rule: in the air the colour action hits the colourable object with the nearest side, beside the level's
+    /// right end the white platform 2 units off rather than the yellow one 7 units off.</summary>
+    [Fact]
+    public void ColourActionInTheAirHitsTheObjectWithTheNearestSide()
+    {
+        Setup(1, new[] { "magenta", "cyan" }, -12, -5);
+        Play.Find("YellowPlatform").transform.position = new Vector3(12, 2, 0);
+        Play.Place(P(0), 22, 1);
+        Play.Tap("P1_Color");
+        Assert.Equal(Magenta, Colours("WhitePlatform2").currActiveColor);
+        Assert.Equal(Yellow, Colours("YellowPlatform").currActiveColor);
+    }
+
     /// <summary>Job 14: a peasant's interact button drops its active colour to white.</summary>
     [Fact]
     public void InteractRevealsAPeasantAsWhite()
@@ -230,13 +246,17 @@ public class MatchTests
         Assert.Equal(Cyan, Colours(P(0)).container[0]);
     }
 
-    /// <summary>Job 15: hitting an object of one's own colour flashes its overload object and stuns other players near it for 1.5 s, not the hitter.</summary>
+    /// <summary>Job 15: hitting an object of one's own colour flashes its overload object, which grows only in width and depth, and
+    /// stuns other players near it for 1.5 s, not the hitter.</summary>
     [Fact]
     public void OverloadStunsOtherPlayersNearTheObject()
     {
         Setup(2, new[] { "magenta", "cyan", "yellow" }, -5, -8, 15);
         Play.Tap("P1_Color");
         Assert.True(Colours("MagentaPlatform").overloadObj.activeSelf);
+        Vector3 overloadScale = Colours("MagentaPlatform").overloadObj.transform.localScale;
+        Assert.True(overloadScale.x > 1);
+        Assert.Equal(1f, overloadScale.y);
         Assert.Equal(Magenta, Colours("MagentaPlatform").currActiveColor);
         Assert.False(Moves(0).isStunned);
         Assert.True(Moves(1).isStunned);
@@ -317,44 +337,48 @@ public class MatchTests
         Assert.InRange(buffs.allBuffs[0].timeRemaning, 3.9f, 4.1f);
     }
 
-    /// <summary>Job 18: colour layers follow the container, and a bomb loses two colours and freezes the player 2 s.</summary>
+    /// <summary>Job 18: colour layers follow the container, and a bomb takes a colour from itself and from the player on it and
+    /// freezes the player 2 s.</summary>
     [Fact]
     public void BombExplodesUnderAPlayerAndLayersFollowTheContainer()
     {
-        Setup(2, new[] { "white", "yellow", "cyan" }, -12, -5, 15);
+        Setup(2, new[] { "cyan", "yellow", "cyan" }, -12, -5, 15);
         int yellow = LayerMask.NameToLayer("Yellow");
         Assert.True(Physics.GetIgnoreLayerCollision(yellow, P(0).layer));
         Assert.False(Physics.GetIgnoreLayerCollision(yellow, P(1).layer));
         Play.Place(P(0), -25);
         Play.Wait(0.1f);
         Assert.Equal(ComBomb.ObjectStates.Basic, Play.Get<ComBomb>("BombPlatform").currObjectState);
-        Assert.Empty(Colours("BombPlatform").container);
+        Assert.Equal(new[] { White }, Colours("BombPlatform").container);
         Assert.Equal(White, Colours("BombPlatform").currActiveColor);
+        Assert.Equal(new[] { White }, Colours(P(0)).container);
+        Assert.Equal(White, Colours(P(0)).currActiveColor);
         Assert.False(Moves(0).canMove);
         Play.Wait(2);
         Assert.True(Moves(0).canMove);
     }
 
-    /// <summary>Job 19: a drained player loses its last colour and falls back to white.</summary>
+    /// <summary>Job 19: a drained player loses its last colour and holds white.</summary>
     [Fact]
     public void DrainRemovesThePlayersLastColour()
     {
         Play.Match(1, 99, "magenta", "cyan");
         Send(CEventType.PlayerGetsDrained, new DataColorLoss { player = P(0) });
-        Assert.Empty(Colours(P(0)).container);
+        Assert.Equal(new[] { White }, Colours(P(0)).container);
         Assert.Equal(White, Colours(P(0)).currActiveColor);
     }
 
-    /// <summary>Job 19: colour loss keeps gold, keeps the active colour while it is still held, else takes the last one held.</summary>
+    /// <summary>Job 19: colour loss keeps gold, even when only gold is left, keeps the active colour while it is still held, else
+    /// takes the last one held.</summary>
     [Fact]
     public void ColourLossKeepsGold()
     {
         Play.Match(1, 99, "magenta", "cyan");
         ComColorContainer colours = Colours(P(0));
         colours.container.AddRange(new[] { Cyan, Gold });
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 3; i++)
         {
-            Send(CEventType.PlayerGetsDrained, new DataColorLoss { player = P(0) });
+            Assert.Empty(Play.Errors(() => Send(CEventType.PlayerGetsDrained, new DataColorLoss { player = P(0) })));
             Assert.Equal(i == 0 ? new[] { Magenta, Gold } : new[] { Gold }, colours.container);
             Assert.Equal(i == 0 ? Magenta : Gold, colours.currActiveColor);
         }
@@ -438,7 +462,7 @@ public class MatchTests
         Assert.Null(Play.Find("InstaValuable(Clone)"));
     }
 
-    /// <summary>Job 21: KingLoseObj drops the held item as a loose physics object.</summary>
+    /// <summary>Job 21: KingLoseObj drops the held item as a loose physics object, which is no physics object once picked up again.</summary>
     [Fact]
     public void KingLosesTheHeldItem()
     {
@@ -451,6 +475,10 @@ public class MatchTests
         Assert.Null(valuable.transform.parent);
         Assert.True(valuable.collider.enabled);
         Assert.NotNull(valuable.GetComponent<Rigidbody>());
+        Play.Wait(0.6f);
+        Play.Tap("P2_Interact");
+        Assert.Same(valuable, Stats(1).heldItem);
+        Assert.Null(valuable.GetComponent<Rigidbody>());
     }
 
     /// <summary>Job 21: the king's colour button adjusts the crown, resetting its running time while it moves.</summary>

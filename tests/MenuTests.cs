@@ -226,37 +226,40 @@ public class MenuTests
         Assert.False(p1.currentActiveElement.options[0].activeSelf);
     }
 
-    /// <summary>Job 4 rule: a head another player uses greys out and hides confirm; changing away un-greys that player.</summary>
+    /// <summary>Job 4 rule: a head another player uses greys out and hides confirm; changing away un-greys that player, in
+    /// whichever slots the two joined.</summary>
     [Fact]
     public void UsedHeadGreysOutUntilTheOtherPlayerChangesAway()
     {
-        Join(1, 2);
-        ComCharSelInfo p2 = Panel(2);
-        Page("P2_Horizontal", -1);
-        Assert.True(p2.Grayouter.activeSelf);
-        Assert.False(p2.confirm.activeSelf || p2.infoValid);
-        Tap("_Jump", 2);
-        Assert.Equal(0, p2.readyState);
-        Page("P1_Horizontal", -1);
-        Assert.False(p2.Grayouter.activeSelf);
-        Assert.True(p2.confirm.activeSelf && p2.infoValid);
-        Assert.Equal("Dot", Panel(1).nameTag.text);
-        Tap("_Jump", 2);
-        Assert.Equal(1, p2.readyState);
+        Join(3, 4);
+        ComCharSelInfo p4 = Panel(4);
+        Page("P4_Horizontal", -1);
+        Assert.True(p4.Grayouter.activeSelf);
+        Assert.False(p4.confirm.activeSelf || p4.infoValid);
+        Tap("_Jump", 4);
+        Assert.Equal(0, p4.readyState);
+        Page("P3_Horizontal", -1);
+        Assert.False(p4.Grayouter.activeSelf);
+        Assert.True(p4.confirm.activeSelf && p4.infoValid);
+        Assert.Equal("Bob", Panel(3).nameTag.text);
+        Tap("_Jump", 4);
+        Assert.Equal(1, p4.readyState);
     }
 
-    /// <summary>Job 5 rule: while ready the stick is locked; undo (B) reopens it.</summary>
+    /// <summary>Job 5 rule: while ready the stick is locked; undo (B) reopens it, also on a panel without an undo marker.</summary>
     [Fact]
     public void ReadyLocksTheCursorUntilUndo()
     {
         Join(1, 2);
         ComCharSelInfo p1 = Panel(1);
+        p1.undo = null;
         Tap("_Jump", 1);
         Page("P1_Vertical", -1);
         Page("P1_Horizontal", 1);
         Assert.Equal("Head", p1.currentActiveElement.name);
         Assert.Equal(0, p1.headID);
         Tap("_B", 1);
+        Assert.False(p1.playerReady);
         Page("P1_Vertical", -1);
         Assert.Equal("Colour", p1.currentActiveElement.name);
     }

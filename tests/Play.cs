@@ -25,11 +25,6 @@ static class Play
             Directory.Delete(DataPath, true);
         }
         Directory.CreateDirectory(Path.Combine(DataPath, "xml"));
-        // Level1's capture component saves a replay file in the working directory at every load.
-        foreach (string replay in Directory.GetFiles(Directory.GetCurrentDirectory(), "*Replays*.xml"))
-        {
-            File.Delete(replay);
-        }
         Application.dataPath = DataPath;
         Scenes.LogOn = false;
         Scenes.Register();
@@ -61,6 +56,25 @@ static class Play
             goal + "</Goal><KingNr>" + king + "</KingNr></MainInfo><PlayerInfo>" + players + "</PlayerInfo></Match>");
         File.WriteAllText(Path.Combine(DataPath, "xml", "currentGame.xml"), "<currentGame><MainInfo>Match</MainInfo></currentGame>");
         Host.LoadScene("Level1");
+    }
+
+    /// <summary>
+    /// Runs the steps and answers the errors logged meanwhile; the stand-in logs a script's exception as Unity does.
+    /// </summary>
+    public static string[] Errors(System.Action steps)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = System.Console.Out;
+        System.Console.SetOut(output);
+        try
+        {
+            steps();
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        return output.ToString().Split(System.Environment.NewLine).Where(line => line.StartsWith("Error:")).ToArray();
     }
 
     public static void Wait(float seconds)
