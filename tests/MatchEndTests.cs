@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -315,22 +314,14 @@ public class MatchEndTests
     {
         Play.Start("MainMenue");
         Play.Get<LogSystem>("Systems").LogOn = true;
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
+        string[] lines = Play.Output(() =>
         {
             Play.Frame();
             Play.Game.EventManager.QueueEvent(CEventType.LogMessage, "note");
             Play.Game.EventManager.QueueEvent(CEventType.LogWarning, "careful");
             Play.Game.EventManager.QueueEvent(CEventType.LogError, "broken");
             Play.Frame();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        string[] lines = output.ToString().Split(Environment.NewLine);
+        });
         Assert.Contains("ManualStart - Event data: ", lines);
         Assert.Contains("LogWarning - Event data: careful", lines);
         Assert.Contains("note", lines);

@@ -63,6 +63,14 @@ static class Play
     /// </summary>
     public static string[] Errors(System.Action steps)
     {
+        return Output(steps).Where(line => line.StartsWith("Error:")).ToArray();
+    }
+
+    /// <summary>
+    /// Runs the steps and answers the lines written to the console meanwhile.
+    /// </summary>
+    public static string[] Output(System.Action steps)
+    {
         StringWriter output = new StringWriter();
         TextWriter console = System.Console.Out;
         System.Console.SetOut(output);
@@ -74,7 +82,7 @@ static class Play
         {
             System.Console.SetOut(console);
         }
-        return output.ToString().Split(System.Environment.NewLine).Where(line => line.StartsWith("Error:")).ToArray();
+        return output.ToString().Split(System.Environment.NewLine);
     }
 
     public static void Wait(float seconds)
