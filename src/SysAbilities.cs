@@ -91,7 +91,7 @@ public class SysAbilities : GameSystem {
 		if(lvcoAbilities.globalCD > lvcoAbilities.globalCDMax)
 		{
 		
-		if(lvoPlayer.GetComponent<ComPlayerStats>().currPlayerKRState == ComPlayerStats.PlayerKRState.King)
+		if(lvcoPlayerStats.currPlayerKRState == ComPlayerStats.PlayerKRState.King)
 		{
 			if((lvdInputData.buttonCol && lvcoAbilities.canColor) || (lvdInputData.buttonCol1adv && lvcoAbilities.canColor))
 			{
@@ -109,7 +109,7 @@ public class SysAbilities : GameSystem {
 
 			}
 		}
-		else if(lvoPlayer.GetComponent<ComPlayerStats>().currPlayerKRState == ComPlayerStats.PlayerKRState.Peasant)// if it is a player, DO PlayerColoring SuperSoldier Coloring
+		else if(lvcoPlayerStats.currPlayerKRState == ComPlayerStats.PlayerKRState.Peasant)// if it is a player, DO PlayerColoring SuperSoldier Coloring
 		{
 			if((lvdInputData.buttonCol && lvcoAbilities.canColor) || (lvdInputData.buttonCol1adv && lvcoAbilities.canColor))
 			{
@@ -265,7 +265,7 @@ public class SysAbilities : GameSystem {
 	}
 	void SpawnerActivate(ComSpawner currSpawner)
 	{
-		var lvDeployingObj = Instantiate(currSpawner.deployingObj) as GameObject;;
+		var lvDeployingObj = Instantiate(currSpawner.deployingObj) as GameObject;
 		lvDeployingObj.transform.position = (currSpawner.transform.position);
 		// The object is parented to its spawner and registered as an entity, so deployingObj must
 		// carry an Entity component.

@@ -358,7 +358,7 @@ public class SysCharacterSelection : GameSystem {
 	}
 	
 	private void PrepareLevelSelection(){
-		foreach(GameObject ob in (charSelStatsCom.players)){
+		foreach(GameObject ob in charSelStatsCom.players){
 			ob.GetComponent<ComCharSelInfo>().canUse = false;
 		}
 		levelSelectionMenue.GetComponent<ComCharSelInfo>().canUse = true;

@@ -93,7 +93,7 @@ public class SysCollisions : GameSystem
                         this.Game.EventManager.QueueEvent(CEventType.PeasantCrownPickUp, sendPlayerTrigger);
                         // Destroy is deferred to the end of the frame, so currTrigger can still be
                         // read by the checks below in this same iteration.
-                        Destroy(currTrigger.gameObject);
+                        Destroy(currTrigger);
                     }
 
                     if (currTrigger.layer == LayerMask.NameToLayer("Yellow"))
@@ -140,7 +140,7 @@ public class SysCollisions : GameSystem
                             // ComSpawner.
                             currTrigger.transform.parent.GetComponent<ComSpawner>().isFilled = false;
 
-                            Destroy(currTrigger.gameObject);
+                            Destroy(currTrigger);
                         }
                     }
                     else if (currTrigger.tag == "Valuables")
@@ -160,7 +160,7 @@ public class SysCollisions : GameSystem
 
 
                             currTrigger.transform.parent.GetComponent<ComSpawner>().isFilled = false;
-                            Destroy(currTrigger.gameObject);
+                            Destroy(currTrigger);
                         }
                     }
                     else if (currTrigger.tag == "Teleporter")

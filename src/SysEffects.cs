@@ -64,7 +64,7 @@ public class SysEffects : GameSystem {
         if(kingPlayerLayer != stunnedPlayerLayer) {
             Physics.IgnoreLayerCollision(stunnedPlayerLayer, kingPlayerLayer, false);
         }
-        Destroy(effects.gameObject);
+        Destroy(effects);
     }
 
     /// <summary>

@@ -279,7 +279,7 @@ public class SysGamePlayChase : GameSystem
 	{
 		DataColorChange thisData = e.EventData as DataColorChange;
 		ComPlayerStats oldKing = Game.EntityManager.GetEntity(thisData.idObject).GetComponent<ComPlayerStats>();
-		ComPlayerStats newKing = thisData.colObject.gameObject.GetComponent<ComPlayerStats>();
+		ComPlayerStats newKing = thisData.colObject.GetComponent<ComPlayerStats>();
 		
 		// The new king is crowned before the old one is demoted. Both get a colour-change event.
 		MakeKing(newKing);
@@ -313,9 +313,9 @@ public class SysGamePlayChase : GameSystem
 			print("PlayersNear");
 			if(players[i].GetComponent<ComPlayerStats>().playerName != kingStats.playerName)
 			{
-				Vector3 posPlayerDist = kingStats.gameObject.transform.position - players[i].transform.position;
+				Vector3 posPlayerDist = kingStats.transform.position - players[i].transform.position;
 				print(posPlayerDist.magnitude);
-				Vector3 posRespawnDist = kingStats.gameObject.transform.position - players[i].transform.position;
+				Vector3 posRespawnDist = kingStats.transform.position - players[i].transform.position;
 				
 				if(posRespawnDist.magnitude < maxDistToKing)
 				{
@@ -324,7 +324,7 @@ public class SysGamePlayChase : GameSystem
 					foreach(GameObject respawn in respawns)
 					{	
 						
-						Vector3 posDist = respawn.transform.position - kingStats.gameObject.transform.position;
+						Vector3 posDist = respawn.transform.position - kingStats.transform.position;
 						float dist = posDist.magnitude;
 						
 						// A respawn qualifies only if it lies between 60 and 100 units from the
@@ -396,12 +396,12 @@ public class SysGamePlayChase : GameSystem
 		
 		// The king's speed is recalculated from baseMoveSpeed rather than the current speed, so
 		// repeated crowning does not stack the boost. MakePeasant restores baseMoveSpeed.
-		newKing.gameObject.GetComponent<ComMovement>().moveSpeed = newKing.gameObject.GetComponent<ComMovement>().baseMoveSpeed * gameStatsCom.kingSpeedBoost;
+		newKing.GetComponent<ComMovement>().moveSpeed = newKing.GetComponent<ComMovement>().baseMoveSpeed * gameStatsCom.kingSpeedBoost;
 		
 		// The "never" colour maps to gray in DetermineColor.
 		newKing.GetComponent<ComColorContainer>().currActiveColor = ComColorContainer.Color.never;
 		
-		newKing.GetComponent<ComPlayerStats>().kingEffect.SetActive(true);
+		newKing.kingEffect.SetActive(true);
 		
 		Game.EventManager.QueueEvent(CEventType.NewKing, null);
 		
@@ -429,9 +429,9 @@ public class SysGamePlayChase : GameSystem
 			idObject = newPeasant.GetComponent<Entity>().Id
 		});
 		
-		newPeasant.GetComponent<ComPlayerStats>().kingEffect.SetActive(false);
+		newPeasant.kingEffect.SetActive(false);
 
-		newPeasant.gameObject.GetComponent<ComMovement>().moveSpeed = newPeasant.gameObject.GetComponent<ComMovement>().baseMoveSpeed;
+		newPeasant.GetComponent<ComMovement>().moveSpeed = newPeasant.GetComponent<ComMovement>().baseMoveSpeed;
 	}
 	
 	private void ArmObject(CEvent e)

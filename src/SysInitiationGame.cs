@@ -106,7 +106,7 @@ public class SysInitiationGame : GameSystem
 			// Only containers tagged Colorable that have at least one visual get an overload
 			// effect.
 			if(colorContainer.tag == "Colorable"){
-				if(colorContainer.GetComponent<ComColorContainer>().visualContainer.Length > 0){
+				if(colorContainer.visualContainer.Length > 0){
 					GameObject colorOverload = Instantiate(overloadEffectObj) as GameObject;
 					colorOverload.transform.parent = colorContainer.transform;
 					colorOverload.transform.position = colorContainer.visualContainer[0].transform.position;
@@ -149,11 +149,11 @@ public class SysInitiationGame : GameSystem
 	        XmlNodeList infoContent = info.ChildNodes;
 
 	        foreach (XmlNode infoItme in infoContent){                // levels itens nodes.
-	            if (infoItme.Name.ToString() == "PlayerCount"){
+	            if (infoItme.Name == "PlayerCount"){
 	                playerCount = int.Parse(infoItme.InnerText);
-	            }else if (infoItme.Name.ToString() == "Goal"){     // Score node
+	            }else if (infoItme.Name == "Goal"){     // Score node
                     gameStatsCom.winCondition = int.Parse(infoItme.InnerText);
-	            }else if (infoItme.Name.ToString() == "KingNr"){
+	            }else if (infoItme.Name == "KingNr"){
                     gameStatsCom.startKing = int.Parse(infoItme.InnerText);	
 	            }
 	        }

@@ -179,7 +179,7 @@ public class SysMovement : GameSystem {
             {
                 // Holding jump extends the rise for up to jumpAscendTime, adding a tenth of
                 // jumpVelocity per second, and cuts gravity to 80%.
-                if (comPlayerMov.playerLeftGround < currPlayer.GetComponent<ComMovement>().jumpAscendTime)
+                if (comPlayerMov.playerLeftGround < comPlayerMov.jumpAscendTime)
                 {
                     comPlayerMov.playerLeftGround += Time.deltaTime;
                     vecMove.y += comPlayerMov.jumpVelocity * 0.1f * Time.deltaTime;

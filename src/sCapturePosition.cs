@@ -172,7 +172,7 @@ public class sCapturePosition : MonoBehaviour {
 						foreach(XmlNode lvnPositionNode in lmyPositionNodes) // Assign the Position value to axis
 						{
 							print(lvnAllSteps.InnerText + "Iteration" + viReplayIteration);
-							string lvsPositionNode = lvnPositionNode.Name.ToString();
+							string lvsPositionNode = lvnPositionNode.Name;
 							print(lvsPositionNode);
 							// vvCurrentObjectPosition is one field shared by all objects and
 							// ticks, so an axis not found here keeps its last parsed value.
