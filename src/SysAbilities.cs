@@ -314,10 +314,9 @@ public class SysAbilities : GameSystem {
 	
 	private static T GetRandomEnum<T>()
 	{
-		System.Array A = System.Enum.GetValues(typeof(T));
+		System.Array values = System.Enum.GetValues(typeof(T));
 		// The int overload excludes 3, so only the first three enum values are drawn, and the enum
 		// needs at least three values.
-		T V = (T)A.GetValue(Random.Range(0,3));
-		return V;
+		return (T)values.GetValue(Random.Range(0,3));
 	}	
 }

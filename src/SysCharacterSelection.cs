@@ -237,12 +237,11 @@ public class SysCharacterSelection : GameSystem {
 		// At this point the root holds only MainInfo, so this loop runs once and gives MainInfo
 		// its five empty child elements that PrepareForGame fills by name.
 		foreach(XmlNode NodeSub0 in fbaseNode){//foreach geht über alle xml-XmlNode-Knoten. Es soll quasi für jeden Knoten im Basiselement Unterelemente anfügen (wie Spieleranzahl)
-			XmlNode NodeSub1 = NodeSub0;
-			NodeSub1.AppendChild(fxmlDoc.CreateElement("PlayerCount"));
-			NodeSub1.AppendChild(fxmlDoc.CreateElement("GameMode"));
-			NodeSub1.AppendChild(fxmlDoc.CreateElement("WayToWin"));
-			NodeSub1.AppendChild(fxmlDoc.CreateElement("Goal"));
-			NodeSub1.AppendChild(fxmlDoc.CreateElement("KingNr"));
+			NodeSub0.AppendChild(fxmlDoc.CreateElement("PlayerCount"));
+			NodeSub0.AppendChild(fxmlDoc.CreateElement("GameMode"));
+			NodeSub0.AppendChild(fxmlDoc.CreateElement("WayToWin"));
+			NodeSub0.AppendChild(fxmlDoc.CreateElement("Goal"));
+			NodeSub0.AppendChild(fxmlDoc.CreateElement("KingNr"));
 		}
 		XmlNode fplayerInfoNode = fxmlDoc.CreateElement("PlayerInfo"); //Punkt um <name>-Elemente in <PlayerInfo>-Elemente einzufuegen
 		fbaseNode.AppendChild(fplayerInfoNode);

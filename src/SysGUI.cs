@@ -205,11 +205,7 @@ public class SysGUI : GameSystem {
         while(currTimer > 0) {
             for(int i = 0; i < allPlayers.Length; i++) {
                 if(neededSignesID.Contains(allPlayers[i].GetComponent<Entity>().Id)) {
-                    Vector3 newSignPos = guiStatsCom.mainCam.WorldToViewportPoint(allPlayers[i].transform.position);
-                    Vector3 playerTop = guiStatsCom.mainCam.WorldToViewportPoint(new Vector3(allPlayers[i].transform.position.x, allPlayers[i].transform.position.y + allPlayers[i].collider.bounds.extents.y, 0));
-                    // Only the top of the collider is used; the position computed just above is
-                    // discarded.
-                    newSignPos = playerTop;
+                    Vector3 newSignPos = guiStatsCom.mainCam.WorldToViewportPoint(new Vector3(allPlayers[i].transform.position.x, allPlayers[i].transform.position.y + allPlayers[i].collider.bounds.extents.y, 0));
                     float camWidth = guiStatsCom.guiCam.aspect * guiStatsCom.guiCam.orthographicSize;
                     float camHeight = guiStatsCom.guiCam.orthographicSize;
                     newSignPos = new Vector3(newSignPos.x * camWidth * 2f - camWidth, newSignPos.y * camHeight * 2f - camHeight + guiStatsCom.markers[i].GetComponent<AnimatedSprite>().spriteHeight/3.5f, 0);

@@ -315,9 +315,8 @@ public class SysGamePlayChase : GameSystem
 			{
 				Vector3 posPlayerDist = kingStats.transform.position - players[i].transform.position;
 				print(posPlayerDist.magnitude);
-				Vector3 posRespawnDist = kingStats.transform.position - players[i].transform.position;
 				
-				if(posRespawnDist.magnitude < maxDistToKing)
+				if(posPlayerDist.magnitude < maxDistToKing)
 				{
 					print("Player");
 					currPossibleRespawns.Clear();

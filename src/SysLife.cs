@@ -87,7 +87,6 @@ public class SysLife : GameSystem
 		
 		player.transform.position = SearchViableRespawn();
 	    GameObject newSuicideObj = Instantiate(spawnPartiacles) as GameObject;
-		Vector3 playerPosBeforeRespawn = player.transform.position;
 		
 		newSuicideObj.transform.parent = player.transform;
 		// The effect is parented to the player, 80 units above it, and follows the player.
