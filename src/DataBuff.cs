@@ -4,5 +4,5 @@
 public class DataBuff
 {
   public ComColorContainer.Color currBuffName;
-  public float timeRemaning;
+  public float timeRemaining;
 }

@@ -56,9 +56,9 @@ public class SysBuff : GameSystem {
 		{
 			
 			if(lvoPlayer.GetComponent<ComBuffs>().allBuffs[i].currBuffName == lvoObjectToTouch.GetComponent<ComColorContainer>().currActiveColor &&
-			   lvoPlayer.GetComponent<ComBuffs>().allBuffs[i].timeRemaning < longestBuffBonus)
+			   lvoPlayer.GetComponent<ComBuffs>().allBuffs[i].timeRemaining < longestBuffBonus)
 			{
-				lvoPlayer.GetComponent<ComBuffs>().allBuffs[i].timeRemaning += Time.deltaTime * stackMultiplier;
+				lvoPlayer.GetComponent<ComBuffs>().allBuffs[i].timeRemaining += Time.deltaTime * stackMultiplier;
 				return;
 			}
 			
@@ -74,7 +74,7 @@ public class SysBuff : GameSystem {
 		DataBuff newData = new DataBuff()
 		{
 			currBuffName = lvoObjectToTouch.GetComponent<ComColorContainer>().currActiveColor,
-			timeRemaning = 0.2f
+			timeRemaining = 0.2f
 		};
 		lvoPlayer.GetComponent<ComBuffs>().allBuffs.Add(newData);
 
@@ -94,7 +94,7 @@ public class SysBuff : GameSystem {
 				{
 					// Removing a buff returns at once, so at most one buff is removed per frame
 					// and later players skip their countdown for that frame.
-					if(lvComBuffs.allBuffs[i].timeRemaning < 0)
+					if(lvComBuffs.allBuffs[i].timeRemaining < 0)
 					{
 						if(buffResetOnColl == true)
 						{
@@ -128,7 +128,7 @@ public class SysBuff : GameSystem {
 						
 					// The decrement comes after the check, so a buff can sit below zero for one
 					// frame before it is removed.
-					lvComBuffs.allBuffs[i].timeRemaning -= Time.deltaTime;
+					lvComBuffs.allBuffs[i].timeRemaining -= Time.deltaTime;
 				}
 			}
 		}

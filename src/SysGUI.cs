@@ -32,7 +32,7 @@ public class SysGUI : GameSystem {
         this.Game.EventManager.RegisterListener(CEventType.UpdateScore, UpdateScore);
         this.Game.EventManager.RegisterListener(CEventType.SessionOver, SessionOver);
         this.Game.EventManager.RegisterListener(CEventType.LoseCrownSpawned, PrepareCrownMarker);
-        this.Game.EventManager.RegisterListener(CEventType.PeasantCrownPickUp, DeactivatCrownMarker);
+        this.Game.EventManager.RegisterListener(CEventType.PeasantCrownPickUp, DeactivateCrownMarker);
         this.Game.EventManager.RegisterListener(CEventType.NewKing, NewKingEffect);
     }
 
@@ -193,7 +193,7 @@ public class SysGUI : GameSystem {
         }
     }
 
-    void DeactivatCrownMarker(CEvent e) {
+    void DeactivateCrownMarker(CEvent e) {
         crownOnTheLoose = false;
     }
 

@@ -69,7 +69,7 @@ public class SysGamePlayChase : GameSystem
 		Game.EventManager.RegisterListener(CEventType.KingGatherResult, KingGatherResult);
 		Game.EventManager.RegisterListener(CEventType.KingLoseObj, DropItem);
 		
-		Game.EventManager.RegisterListener(CEventType.KingDeliveredPoints, KingDelieveredPoints);
+		Game.EventManager.RegisterListener(CEventType.KingDeliveredPoints, KingDeliveredPoints);
 		
 		Game.EventManager.RegisterListener(CEventType.KingFallsToDeath, KingFallsToDeath);
     }
@@ -122,7 +122,7 @@ public class SysGamePlayChase : GameSystem
 						// the round.
 						if(players[i].GetComponent<ComPlayerStats>().currKRScore > winCondition)
 						{
-							PreapreStatics();
+							PrepareStatistics();
 						}
 					}
 				}
@@ -130,7 +130,7 @@ public class SysGamePlayChase : GameSystem
 		}
 	}
 	
-	private void PreapreStatics()
+	private void PrepareStatistics()
 	{
 		// Clearing the flag stops UpdateSystem from calling this method again on later frames.
 		// Without it, the results would be rebuilt and rescaled every frame.
@@ -473,7 +473,7 @@ public class SysGamePlayChase : GameSystem
 
 		// Players within 2.5 units of the box edge on both X and Z are stunned for 1.5s. The
 		// hitter and anyone already stunned are skipped.
-		float distX = 0f, distZ = 0f, princessLength = 2.5f;
+		float distX = 0f, distZ = 0f, stunRange = 2.5f;
 		
 		foreach(GameObject collPlayer in players)
 		{
@@ -483,7 +483,7 @@ public class SysGamePlayChase : GameSystem
 				distX = Mathf.Abs(currObj.transform.position.x - collPlayer.transform.position.x) - (currObj.GetComponent<BoxCollider>().size.x / 2.0f);
 				distZ = Mathf.Abs(currObj.transform.position.z - collPlayer.transform.position.z) - (currObj.GetComponent<BoxCollider>().size.z / 2.0f);
 			
-				if (distX < princessLength && distZ < princessLength)
+				if (distX < stunRange && distZ < stunRange)
 				{
 					Game.EventManager.QueueEvent(CEventType.Stun, new DataStun {affectedObjects = new GameObject[] {collPlayer}, duration = 1.5f, king = currKing});
 				}
@@ -540,7 +540,7 @@ public class SysGamePlayChase : GameSystem
 		Game.EventManager.QueueEvent(CEventType.UpdateScore, new DataSendINT{singleInt = thisData.player.GetComponent<Entity>().Id});
 	}
 	
-	private void KingDelieveredPoints(CEvent e)
+	private void KingDeliveredPoints(CEvent e)
 	{
 		DataCollisionResult thisData = e.EventData as DataCollisionResult;
 		print("Delieverd Points");

@@ -148,13 +148,13 @@ public class SysInitiationGame : GameSystem
 		foreach (XmlNode info in levelInfo){
 	        XmlNodeList infoContent = info.ChildNodes;
 
-	        foreach (XmlNode infoItme in infoContent){                // levels itens nodes.
-	            if (infoItme.Name == "PlayerCount"){
-	                playerCount = int.Parse(infoItme.InnerText);
-	            }else if (infoItme.Name == "Goal"){     // Score node
-                    gameStatsCom.winCondition = int.Parse(infoItme.InnerText);
-	            }else if (infoItme.Name == "KingNr"){
-                    gameStatsCom.startKing = int.Parse(infoItme.InnerText);	
+	        foreach (XmlNode infoItem in infoContent){                // levels itens nodes.
+	            if (infoItem.Name == "PlayerCount"){
+	                playerCount = int.Parse(infoItem.InnerText);
+	            }else if (infoItem.Name == "Goal"){     // Score node
+                    gameStatsCom.winCondition = int.Parse(infoItem.InnerText);
+	            }else if (infoItem.Name == "KingNr"){
+                    gameStatsCom.startKing = int.Parse(infoItem.InnerText);	
 	            }
 	        }
 	    }
@@ -189,8 +189,8 @@ public class SysInitiationGame : GameSystem
 			newPlayer.transform.rotation = Quaternion.identity;
 			
 			Entity[] playerEntities = newPlayer.GetComponentsInChildren<Entity>();
-			foreach(Entity playerEntitiy in playerEntities){
-				Game.EntityManager.AddEntity(playerEntitiy);
+			foreach(Entity playerEntity in playerEntities){
+				Game.EntityManager.AddEntity(playerEntity);
 			}
 			
 			gameStatsCom.playerContainers[i] = newPlayer;
@@ -230,8 +230,8 @@ public class SysInitiationGame : GameSystem
 	private void CreatePlayerCams(int i){
 		newCam = Instantiate(prefabCam, Vector3.zero, Quaternion.identity) as GameObject;
 		Entity[] playerCamEntities = newCam.GetComponentsInChildren<Entity>();
-		foreach(Entity playerCamEntitiy in playerCamEntities){
-			Game.EntityManager.AddEntity(playerCamEntitiy);
+		foreach(Entity playerCamEntity in playerCamEntities){
+			Game.EntityManager.AddEntity(playerCamEntity);
 		}
 		newCam.name = "PlayerCam" + (i+1);
 		newCam.transform.parent = gameStatsCom.playerContainers[i].transform;
@@ -302,25 +302,25 @@ public class SysInitiationGame : GameSystem
 				XmlNodeList infoContent = playerInfo.ChildNodes;
 				currPlayerStats.playerNr = currPlayerNr;
 				
-		        foreach (XmlNode infoItme in infoContent){                // level info nodes.
-				    if (infoItme.Name == "Name"){          // name node
-		                currPlayerStats.playerName = infoItme.InnerText;     // name Player
-		            }if (infoItme.Name == "Controller_ID"){
-		                gameStatsCom.playerController[int.Parse(infoItme.InnerText)] = currPlayerStats.gameObject;     // gamepad ID
-					}if (infoItme.Name == "HeadID"){
-		                currCustomiseCom.currentHead = int.Parse(infoItme.InnerText);
+		        foreach (XmlNode infoItem in infoContent){                // level info nodes.
+				    if (infoItem.Name == "Name"){          // name node
+		                currPlayerStats.playerName = infoItem.InnerText;     // name Player
+		            }if (infoItem.Name == "Controller_ID"){
+		                gameStatsCom.playerController[int.Parse(infoItem.InnerText)] = currPlayerStats.gameObject;     // gamepad ID
+					}if (infoItem.Name == "HeadID"){
+		                currCustomiseCom.currentHead = int.Parse(infoItem.InnerText);
 						// HeadID selects both the head and the crown, so allHeads and allCrowns
 						// must line up by index.
 						currCustomiseCom.allHeads[currCustomiseCom.currentHead].SetActive(true);
-						currPlayerStats.playerCrown = currCustomiseCom.allCrowns[int.Parse(infoItme.InnerText)];
-		            }if (infoItme.Name == "Color"){
+						currPlayerStats.playerCrown = currCustomiseCom.allCrowns[int.Parse(infoItem.InnerText)];
+		            }if (infoItem.Name == "Color"){
 		                // Enum.Parse is case-sensitive and throws on a name that
 		                // ComColorContainer.Color does not define.
-		                currPlayerStats.GetComponent<ComColorContainer>().currActiveColor = (ComColorContainer.Color)System.Enum.Parse(typeof(ComColorContainer.Color),infoItme.InnerText);
-						currPlayerStats.GetComponent<ComColorContainer>().container[0] = (ComColorContainer.Color)System.Enum.Parse(typeof(ComColorContainer.Color),infoItme.InnerText);
-		            }if (infoItme.Name == "AimMode"){
+		                currPlayerStats.GetComponent<ComColorContainer>().currActiveColor = (ComColorContainer.Color)System.Enum.Parse(typeof(ComColorContainer.Color),infoItem.InnerText);
+						currPlayerStats.GetComponent<ComColorContainer>().container[0] = (ComColorContainer.Color)System.Enum.Parse(typeof(ComColorContainer.Color),infoItem.InnerText);
+		            }if (infoItem.Name == "AimMode"){
 		                // Any value other than "easy" gives Hard.
-		                if(infoItme.InnerText == "easy"){
+		                if(infoItem.InnerText == "easy"){
 							currPlayerStats.currPlayerInputMode = ComPlayerStats.PlayerInputMode.Easy;
 						}else{
 							currPlayerStats.currPlayerInputMode = ComPlayerStats.PlayerInputMode.Hard;

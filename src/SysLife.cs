@@ -92,8 +92,8 @@ public class SysLife : GameSystem
 		// The effect is parented to the player, 80 units above it, and follows the player.
 		newSuicideObj.transform.localPosition = new Vector3(0, 80, 0);
 		
-	    List<int> invinsibilityList = new List<int>();
-	    invinsibilityList.Add(player.GetComponent<Entity>().Id);
+	    List<int> invincibilityList = new List<int>();
+	    invincibilityList.Add(player.GetComponent<Entity>().Id);
 		
 		Game.EntityManager.AddEntity(newSuicideObj.GetComponent<Entity>());
 	    Game.EventManager.QueueEvent(CEventType.ObjectSuicide, new DataSendINT{singleInt = newSuicideObj.GetComponent<Entity>().Id } );
@@ -105,7 +105,7 @@ public class SysLife : GameSystem
 		}
 		
 	    Game.EventManager.QueueEvent(CEventType.Stun,new DataStun{affectedObjects = new GameObject[]{player}, duration = 4, king = gameStatsCom.currKing});
-		Game.EventManager.QueueEvent(CEventType.RevealMarkers,new DataSendINT{arrayInt = invinsibilityList});
+		Game.EventManager.QueueEvent(CEventType.RevealMarkers,new DataSendINT{arrayInt = invincibilityList});
 		
 		StartCoroutine(RevealSoon(player));
 	}

@@ -140,7 +140,7 @@ public class SysOrthoCam : GameSystem {
     #endregion
 
     #region ORTHOGONAL CALCULATIONS
-    void CalculateOrthagonal()
+    void CalculateOrthogonal()
     {
         //Get Biggest Extremes
         extremes = new float[] { 100000f, -100000f, 100000f, -100000f };

@@ -332,9 +332,9 @@ public class MatchTests
     {
         Setup(1, new[] { "white", "magenta" }, 5, 15);
         ComBuffs buffs = P(0).GetComponent<ComBuffs>();
-        Assert.InRange(buffs.allBuffs.Single().timeRemaning, 0.5f, 1);
+        Assert.InRange(buffs.allBuffs.Single().timeRemaining, 0.5f, 1);
         Play.Wait(4.5f);
-        Assert.InRange(buffs.allBuffs[0].timeRemaning, 3.9f, 4.1f);
+        Assert.InRange(buffs.allBuffs[0].timeRemaining, 3.9f, 4.1f);
     }
 
     /// <summary>Job 18: colour layers follow the container, and a bomb takes a colour from itself and from the player on it and
