@@ -10,7 +10,7 @@ using Xunit;
 public class MatchEndTests
 {
     /// <summary>
-    /// Job 22 (and 26's stun): a peasant below deadDeeps dies, goes to a free point away from the king, is stunned with
+    /// A peasant below deadDeeps dies, goes to a free point away from the king, is stunned with
     /// stars and no king collision for 4 s, hidden 1.2 s, and alive after respawnTimeMax.
     /// </summary>
     [Fact]
@@ -43,7 +43,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 22: a falling king turns peasant, the crown appears at the crown point and a peasant touching it becomes king.
+    /// A falling king turns peasant, the crown appears at the crown point and a peasant touching it becomes king.
     /// </summary>
     [Fact]
     public void FallingKingLeavesTheCrownForAPeasantToTake()
@@ -62,7 +62,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 23: a score above the goal freezes input, poses the players, pauses their animation, hides the race track,
+    /// A score above the goal freezes input, poses the players, pauses their animation, hides the race track,
     /// shows "go to menu" after 3.5 s, and button 0 then loads MainMenue.
     /// </summary>
     [Fact]
@@ -90,7 +90,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Rule of job 23: the match end puts the players on the result spots in order of score, scaled 4.0, 3.2, 2.4, 1.6.
+    /// The match end puts the players on the result spots in order of score, scaled 4.0, 3.2, 2.4, 1.6.
     /// </summary>
     [Fact]
     public void MatchEndRanksPlayersByScoreOntoTheResultSpots()
@@ -113,7 +113,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 24: the king's score moves along the race track with its text and crown; L shows the king's marker for 5 s;
+    /// The king's score moves along the race track with its text and crown; L shows the king's marker for 5 s;
     /// the crown marker follows the king.
     /// </summary>
     [Fact]
@@ -144,7 +144,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 25: a white peasant takes the colour refill, emptying its spawner, which deploys a new one after respawnTime.
+    /// A white peasant takes the colour refill, emptying its spawner, which deploys a new one after respawnTime.
     /// </summary>
     [Fact]
     public void TakenColourRefillComesBackAfterRespawnTime()
@@ -162,7 +162,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 25: Level1 turns randomColorOverTime on, so five of the six platforms get a random primary colour every 10 s.
+    /// Level1 turns randomColorOverTime on, so five of the six platforms get a random primary colour every 10 s.
     /// </summary>
     [Fact]
     public void RandomRecolourPaintsFivePlatformsEveryTenSeconds()
@@ -182,7 +182,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Rules of jobs 22 and 25: with every point taken a dying player still respawns on one; a point unlocks after
+    /// With every point taken a dying player still respawns on one; a point unlocks after
     /// respawnLockTime unless its ground is yellow then, and after one more lock time once it is no longer yellow.
     /// </summary>
     [Fact]
@@ -212,7 +212,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 26: jumping off a cyan platform with a cyan buff dips the platform and back, and leaves cyan particles.
+    /// Jumping off a cyan platform with a cyan buff dips the platform and back, and leaves cyan particles.
     /// </summary>
     [Fact]
     public void JumpFromCyanDipsThePlatformAndLeavesParticles()
@@ -229,7 +229,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 27: the respawn effect sent as ObjectSuicide is destroyed after its ComSuicide.lifeTime (1.2 s).
+    /// The respawn effect sent as ObjectSuicide is destroyed after its ComSuicide.lifeTime (1.2 s).
     /// </summary>
     [Fact]
     public void SpawnEffectIsDestroyedAfterItsLifeTime()
@@ -245,7 +245,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 28: a running player's animation plays at ComPlayerAnim.runAnimSpeed and stops when the player stands.
+    /// A running player's animation plays at ComPlayerAnim.runAnimSpeed and stops when the player stands.
     /// </summary>
     [Fact]
     public void RunningPlaysTheRunAnimationAtItsSpeed()
@@ -264,7 +264,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 29 (not reachable from the start: nothing fills playerCams): a camera put in playerCams follows its player,
+    /// Nothing at the start fills playerCams; a camera put there follows its player,
     /// leading in the running direction while it runs.
     /// </summary>
     [Fact]
@@ -283,7 +283,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 30: PlayerAttemptColorChange makes SysAim hit the nearest Level object, so a magenta peasant paints the white
+    /// PlayerAttemptColorChange makes SysAim hit the nearest Level object, so a magenta peasant paints the white
     /// platform it stands on; with no Level object in reach nothing is hit and nothing fails.
     /// </summary>
     [Fact]
@@ -307,7 +307,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 31: with LogOn, LogSystem writes every event and the three log events to the console.
+    /// With LogOn, LogSystem writes every event and the three log events to the console.
     /// </summary>
     [Fact]
     public void LogSystemWritesEveryEventAndTheLogEvents()
@@ -330,7 +330,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 32: P captures the players' positions to the replay XML in Assets/Replays every interval, J stops after the
+    /// P captures the players' positions to the replay XML in Assets/Replays every interval, J stops after the
     /// step under way, O replays the steps onto the players and ends after the last step; O again starts over, once.
     /// </summary>
     [Fact]
@@ -369,7 +369,7 @@ public class MatchEndTests
     }
 
     /// <summary>
-    /// Job 33: the cloud drifts left at 5 units a second, the water scrolls its texture, and SysButtonManager and
+    /// The cloud drifts left at 5 units a second, the water scrolls its texture, and SysButtonManager and
     /// SysImportLevelFile start updating at ManualStart.
     /// </summary>
     [Fact]

@@ -75,7 +75,7 @@ public class MatchTests
         Play.Wait(0.6f);
     }
 
-    /// <summary>Job 9: the match file puts each player on a free spawn point, dressed and coloured; the start king is made 4 s later.</summary>
+    /// <summary>The match file puts each player on a free spawn point, dressed and coloured; the start king is made 4 s later.</summary>
     [Fact]
     public void MatchSetupPlacesAndDressesEachPlayerFromTheMatchFile()
     {
@@ -106,7 +106,7 @@ public class MatchTests
         Assert.True(Stats(1).playerCrown.activeSelf);
     }
 
-    /// <summary>Job 10: the camera opens on the start king, hides the start message after 4 s, then frames every player.</summary>
+    /// <summary>The camera opens on the start king, hides the start message after 4 s, then frames every player.</summary>
     [Fact]
     public void OpeningShotCentresOnTheKingThenFramesEveryPlayer()
     {
@@ -130,7 +130,7 @@ public class MatchTests
         Assert.True(cam.position.z <= -75);
     }
 
-    /// <summary>Job 11: PauseMenue pauses and resumes, RestartGame reloads the level and Escape goes to scene 0.</summary>
+    /// <summary>PauseMenue pauses and resumes, RestartGame reloads the level and Escape goes to scene 0.</summary>
     [Fact]
     public void PauseToggleRestartReloadsAndEscapeLeavesTheMatch()
     {
@@ -149,7 +149,7 @@ public class MatchTests
         Assert.Equal("MainMenue", Application.loadedLevelName);
     }
 
-    /// <summary>Job 11: the dead zone, the keyboard axis without pads, frozen input, and after the session, paused and resumed
+    /// <summary>The dead zone, the keyboard axis without pads, frozen input, and after the session, paused and resumed
     /// or not, only button 0.</summary>
     [Fact]
     public void InputHonoursDeadZoneKeyboardFreezeAndSessionEnd()
@@ -173,7 +173,7 @@ public class MatchTests
         Assert.Equal("MainMenue", Application.loadedLevelName);
     }
 
-    /// <summary>Job 12: a player runs and faces the way it runs, jumps, jumps once more in the air but not a third time, and lands.</summary>
+    /// <summary>A player runs and faces the way it runs, jumps, jumps once more in the air but not a third time, and lands.</summary>
     [Fact]
     public void PlayerRunsJumpsOnceMoreInTheAirAndLands()
     {
@@ -199,7 +199,7 @@ public class MatchTests
         Assert.Equal(0, Moves(0).jumpCount);
     }
 
-    /// <summary>Job 12: holding jump rises higher than tapping it, and gravity stops adding at the terminal speed.</summary>
+    /// <summary>Holding jump rises higher than tapping it, and gravity stops adding at the terminal speed.</summary>
     [Fact]
     public void HeldJumpRisesHigherAndFallingSpeedIsCapped()
     {
@@ -212,7 +212,7 @@ public class MatchTests
         Assert.InRange(Moves(0).oldMoveVector.y, -51, -49);
     }
 
-    /// <summary>Job 13: a white peasant's colour button takes the colour of the platform it stands on and repaints it.</summary>
+    /// <summary>A white peasant's colour button takes the colour of the platform it stands on and repaints it.</summary>
     [Fact]
     public void ColourActionTakesTheColourOfThePlatformStoodOn()
     {
@@ -223,7 +223,7 @@ public class MatchTests
         Assert.Equal(Play.Stats.white, Colours("MagentaPlatform").visualContainer[0].renderer.material.color);
     }
 
-    /// <summary>Job 13 rule: in the air the colour action hits the colourable object with the nearest side, beside the level's
+    /// <summary>In the air the colour action hits the colourable object with the nearest side, beside the level's
     /// right end the white platform 2 units off rather than the yellow one 7 units off.</summary>
     [Fact]
     public void ColourActionInTheAirHitsTheObjectWithTheNearestSide()
@@ -236,7 +236,7 @@ public class MatchTests
         Assert.Equal(Yellow, Colours("YellowPlatform").currActiveColor);
     }
 
-    /// <summary>Job 14: a peasant's interact button drops its active colour to white.</summary>
+    /// <summary>A peasant's interact button drops its active colour to white.</summary>
     [Fact]
     public void InteractRevealsAPeasantAsWhite()
     {
@@ -246,7 +246,7 @@ public class MatchTests
         Assert.Equal(Cyan, Colours(P(0)).container[0]);
     }
 
-    /// <summary>Job 15: hitting an object of one's own colour flashes its overload object, which grows only in width and depth, and
+    /// <summary>Hitting an object of one's own colour flashes its overload object, which grows only in width and depth, and
     /// stuns other players near it for 1.5 s, not the hitter.</summary>
     [Fact]
     public void OverloadStunsOtherPlayersNearTheObject()
@@ -267,7 +267,7 @@ public class MatchTests
         Assert.False(Moves(1).isStunned);
     }
 
-    /// <summary>Job 16: a white peasant on a refill takes its colour and empties the spawner, which refills later; a teleporter moves the player.</summary>
+    /// <summary>A white peasant on a refill takes its colour and empties the spawner, which refills later; a teleporter moves the player.</summary>
     [Fact]
     public void RefillColoursAWhitePeasantAndTeleporterMovesIt()
     {
@@ -286,7 +286,7 @@ public class MatchTests
         Assert.Equal(-19, P(0).transform.position.x, 3);
     }
 
-    /// <summary>Job 16: a peasant holding yellow inside the yellow trigger platform bounces its visual.</summary>
+    /// <summary>A peasant holding yellow inside the yellow trigger platform bounces its visual.</summary>
     [Fact]
     public void YellowPlatformBouncesAYellowPeasant()
     {
@@ -300,7 +300,7 @@ public class MatchTests
         Assert.Same(Colours("YellowPlatform").visualContainer[0].transform, bounce.animationTransform);
     }
 
-    /// <summary>Job 17: a magenta buff runs 1.5 times as far, a cyan buff (with particles) jumps higher and expires into
+    /// <summary>A magenta buff runs 1.5 times as far, a cyan buff (with particles) jumps higher and expires into
     /// DeactivateBuff once left.</summary>
     [Fact]
     public void MagentaBuffRunsFasterAndCyanBuffJumpsHigherUntilItExpires()
@@ -326,7 +326,7 @@ public class MatchTests
         Assert.False(buffs.cyanEffect.GetComponent<ParticleSystem>().isPlaying);
     }
 
-    /// <summary>Job 17: a buff grows while its colour is touched, up to longestBuffBonus (4 s).</summary>
+    /// <summary>A buff grows while its colour is touched, up to longestBuffBonus (4 s).</summary>
     [Fact]
     public void BuffGrowsWhileTouchingUpToTheBonus()
     {
@@ -337,7 +337,7 @@ public class MatchTests
         Assert.InRange(buffs.allBuffs[0].timeRemaining, 3.9f, 4.1f);
     }
 
-    /// <summary>Job 18: colour layers follow the container, and a bomb takes a colour from itself and from the player on it and
+    /// <summary>Colour layers follow the container, and a bomb takes a colour from itself and from the player on it and
     /// freezes the player 2 s.</summary>
     [Fact]
     public void BombExplodesUnderAPlayerAndLayersFollowTheContainer()
@@ -358,7 +358,7 @@ public class MatchTests
         Assert.True(Moves(0).canMove);
     }
 
-    /// <summary>Job 19: a drained player loses its last colour and holds white.</summary>
+    /// <summary>A drained player loses its last colour and holds white.</summary>
     [Fact]
     public void DrainRemovesThePlayersLastColour()
     {
@@ -368,7 +368,7 @@ public class MatchTests
         Assert.Equal(White, Colours(P(0)).currActiveColor);
     }
 
-    /// <summary>Job 19: colour loss keeps gold, even when only gold is left, keeps the active colour while it is still held, else
+    /// <summary>Colour loss keeps gold, even when only gold is left, keeps the active colour while it is still held, else
     /// takes the last one held.</summary>
     [Fact]
     public void ColourLossKeepsGold()
@@ -384,7 +384,7 @@ public class MatchTests
         }
     }
 
-    /// <summary>Job 20: an action fires once per press, and the next one waits for the half-second cooldown.</summary>
+    /// <summary>An action fires once per press, and the next one waits for the half-second cooldown.</summary>
     [Fact]
     public void CooldownBlocksASecondActionForHalfASecond()
     {
@@ -405,7 +405,7 @@ public class MatchTests
         Assert.Equal(Cyan, Colours(P(0)).currActiveColor);
     }
 
-    /// <summary>Job 21: the king runs at base speed times kingSpeedBoost and scores one point per second held; peasants do not.</summary>
+    /// <summary>The king runs at base speed times kingSpeedBoost and scores one point per second held; peasants do not.</summary>
     [Fact]
     public void KingRunsFasterAndScoresOnePointPerSecond()
     {
@@ -418,7 +418,7 @@ public class MatchTests
         Assert.Equal(0, Stats(0).currKRScore);
     }
 
-    /// <summary>Job 21: a peasant in reach of the king becomes king; the old king is stunned 2 s and back to its first colour.</summary>
+    /// <summary>A peasant in reach of the king becomes king; the old king is stunned 2 s and back to its first colour.</summary>
     [Fact]
     public void PeasantInReachDrainsTheKing()
     {
@@ -439,7 +439,7 @@ public class MatchTests
         Assert.Equal(ComPlayerStats.PlayerKRState.King, Stats(0).currPlayerKRState);
     }
 
-    /// <summary>Job 21: the king standing by a valuable picks it up with interact, delivers it at the Dropzone, and insta-picks on touch.</summary>
+    /// <summary>The king standing by a valuable picks it up with interact, delivers it at the Dropzone, and insta-picks on touch.</summary>
     [Fact]
     public void KingGathersDeliversAtTheDropzoneAndInstaPicks()
     {
@@ -462,7 +462,7 @@ public class MatchTests
         Assert.Null(Play.Find("InstaValuable(Clone)"));
     }
 
-    /// <summary>Job 21: KingLoseObj drops the held item as a loose physics object, which is no physics object once picked up again.</summary>
+    /// <summary>KingLoseObj drops the held item as a loose physics object, which is no physics object once picked up again.</summary>
     [Fact]
     public void KingLosesTheHeldItem()
     {
@@ -481,7 +481,7 @@ public class MatchTests
         Assert.Null(valuable.GetComponent<Rigidbody>());
     }
 
-    /// <summary>Job 21: the king's colour button adjusts the crown, resetting its running time while it moves.</summary>
+    /// <summary>The king's colour button adjusts the crown, resetting its running time while it moves.</summary>
     [Fact]
     public void KingAdjustsTheCrownWhileRunning()
     {

@@ -61,7 +61,7 @@ public class MenuTests
         Play.Wait(0.6f);
     }
 
-    /// <summary>Job 1: the stick moves down the main menu and confirm opens the entry's scene.</summary>
+    /// <summary>The stick moves down the main menu and confirm opens the entry's scene.</summary>
     [Fact]
     public void MainMenuStickAndConfirmOpenHowToPlay()
     {
@@ -73,7 +73,7 @@ public class MenuTests
         Assert.Equal("HowToPlay", Application.loadedLevelName);
     }
 
-    /// <summary>Job 2: players needed follow the pads, music is made except in Credits, ManualStart starts the systems.</summary>
+    /// <summary>Players needed follow the pads, music is made except in Credits, ManualStart starts the systems.</summary>
     [Fact]
     public void MenuStartCountsPadsAndCreatesMusicOutsideCredits()
     {
@@ -87,7 +87,7 @@ public class MenuTests
         Assert.Null(Play.Find("Music(Clone)"));
     }
 
-    /// <summary>Job 3: a random track's intro plays, then that track's loop.</summary>
+    /// <summary>A random track's intro plays, then that track's loop.</summary>
     [Fact]
     public void MusicPlaysTheIntroThenItsLoop()
     {
@@ -103,7 +103,7 @@ public class MenuTests
         Assert.True(source.loop && source.isPlaying);
     }
 
-    /// <summary>Job 4: a stick push before joining is harmless; confirm on the join entry opens the light and panels; paging
+    /// <summary>A stick push before joining is harmless; confirm on the join entry opens the light and panels; paging
     /// sets the colour.</summary>
     [Fact]
     public void JoiningOpensThePanelAndPagingPicksAColour()
@@ -124,7 +124,7 @@ public class MenuTests
         Assert.Equal("magenta", p1.color);
     }
 
-    /// <summary>Job 5: confirm readies a joined player, B undoes it.</summary>
+    /// <summary>Confirm readies a joined player, B undoes it.</summary>
     [Fact]
     public void ConfirmReadiesAndUndoTakesItBack()
     {
@@ -139,7 +139,7 @@ public class MenuTests
         Assert.False(Sel.gameGUI.activeSelf);
     }
 
-    /// <summary>Job 6: once all joined are ready, a countdown runs and the first to 10 on the marked button is king.</summary>
+    /// <summary>Once all joined are ready, a countdown runs and the first to 10 on the marked button is king.</summary>
     [Fact]
     public void KingGameCrownsTheFirstToScoreTen()
     {
@@ -160,7 +160,7 @@ public class MenuTests
         Assert.False(Sel.gameGUI.activeSelf);
     }
 
-    /// <summary>Job 7: the king's level choice writes the match file, names it in currentGame.xml and loads the level.</summary>
+    /// <summary>The king's level choice writes the match file, names it in currentGame.xml and loads the level.</summary>
     [Fact]
     public void LevelChoiceWritesTheMatchFileAndLoadsTheLevel()
     {
@@ -183,7 +183,7 @@ public class MenuTests
         Assert.Equal(2, match.GetElementsByTagName("Player").Count);
     }
 
-    /// <summary>Job 8: the credits scroll for 102 s and B on any pad returns; in HowToPlay button 0 or Escape returns.</summary>
+    /// <summary>The credits scroll for 102 s and B on any pad returns; in HowToPlay button 0 or Escape returns.</summary>
     [Fact]
     public void CreditsAndHowToPlayReturnToMainMenu()
     {
@@ -205,7 +205,7 @@ public class MenuTests
         }
     }
 
-    /// <summary>Job 4 rule: paging wraps at both ends, and a held stick moves once per waitDuration.</summary>
+    /// <summary>Paging wraps at both ends, and a held stick moves once per waitDuration.</summary>
     [Fact]
     public void PagingWrapsAndAHeldStickMovesOncePerWait()
     {
@@ -226,7 +226,7 @@ public class MenuTests
         Assert.False(p1.currentActiveElement.options[0].activeSelf);
     }
 
-    /// <summary>Job 4 rule: a head another player uses greys out and hides confirm; changing away un-greys that player, in
+    /// <summary>A head another player uses greys out and hides confirm; changing away un-greys that player, in
     /// whichever slots the two joined.</summary>
     [Fact]
     public void UsedHeadGreysOutUntilTheOtherPlayerChangesAway()
@@ -246,7 +246,7 @@ public class MenuTests
         Assert.Equal(1, p4.readyState);
     }
 
-    /// <summary>Job 5 rule: while ready the stick is locked; undo (B) reopens it, also on a panel without an undo marker.</summary>
+    /// <summary>While ready the stick is locked; undo (B) reopens it, also on a panel without an undo marker.</summary>
     [Fact]
     public void ReadyLocksTheCursorUntilUndo()
     {
@@ -264,7 +264,7 @@ public class MenuTests
         Assert.Equal("Colour", p1.currentActiveElement.name);
     }
 
-    /// <summary>Job 5 rule: confirm toggles a Switch entry, and vertical moves stay locked while it is on.</summary>
+    /// <summary>Confirm toggles a Switch entry, and vertical moves stay locked while it is on.</summary>
     [Fact]
     public void SwitchTogglesAndLocksVerticalMovesWhileOn()
     {
@@ -286,7 +286,7 @@ public class MenuTests
         Assert.Equal(0, p1.readyState);
     }
 
-    /// <summary>Job 6 rule: only the marked button scores; the king's rivals' lights close and input freezes for 0.5 s.</summary>
+    /// <summary>Only the marked button scores; the king's rivals' lights close and input freezes for 0.5 s.</summary>
     [Fact]
     public void KingGameScoresOnlyTheMarkedButtonAndFreezesInput()
     {
@@ -312,7 +312,7 @@ public class MenuTests
         Assert.True(Panel(3).spot.spotAngle < 30);
     }
 
-    /// <summary>Job 6 rule: when the king game starts, the panels of players who did not join fade out.</summary>
+    /// <summary>When the king game starts, the panels of players who did not join fade out.</summary>
     [Fact]
     public void PlayersWhoDidNotJoinFadeOut()
     {
@@ -327,7 +327,7 @@ public class MenuTests
         Assert.False(Panel(4).clickCounter.activeSelf);
     }
 
-    /// <summary>Job 7 rule: Level1 reads the match file back, one player per ready player with name, colour, head and pad.</summary>
+    /// <summary>Level1 reads the match file back, one player per ready player with name, colour, head and pad.</summary>
     [Fact]
     public void LevelReadsThePlayersFromTheMatchFile()
     {
