@@ -62,13 +62,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        private bool enabledValue = true;
-
-        public bool enabled
-        {
-            get { return enabledValue; }
-            set { enabledValue = value; }
-        }
+        public bool enabled { get; set; } = true;
 
         internal override void CopyFrom(Component source)
         {

@@ -11,8 +11,6 @@ namespace UnityEngine
         // Taken out of the scene by Host.MakePrefab: never found, never started or updated.
         internal bool prefab;
         private readonly Transform transformValue;
-        private string tagValue = "Untagged";
-        private int layerValue;
 
         public GameObject() : this("New Game Object")
         {
@@ -40,17 +38,8 @@ namespace UnityEngine
         public Camera camera { get { return GetComponent<Camera>(); } }
         public Light light { get { return GetComponent<Light>(); } }
 
-        public string tag
-        {
-            get { return tagValue; }
-            set { tagValue = value; }
-        }
-
-        public int layer
-        {
-            get { return layerValue; }
-            set { layerValue = value; }
-        }
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
 
         public bool activeSelf { get { return activeSelfValue; } }
 
@@ -92,12 +81,9 @@ namespace UnityEngine
                 }
                 else if (!now && before[i])
                 {
-                    foreach (Component c in tree[i].components)
+                    foreach (MonoBehaviour mb in Host.Behaviours(tree[i]))
                     {
-                        if (c is MonoBehaviour)
-                        {
-                            Host.StopCoroutines((MonoBehaviour)c);
-                        }
+                        Host.StopCoroutines(mb);
                     }
                 }
             }
@@ -181,7 +167,7 @@ namespace UnityEngine
             List<GameObject> found = new List<GameObject>();
             foreach (GameObject go in Host.SceneObjects())
             {
-                if (go.tagValue == tag && go.activeInHierarchy)
+                if (go.tag == tag && go.activeInHierarchy)
                 {
                     found.Add(go);
                 }

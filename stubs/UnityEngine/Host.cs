@@ -195,7 +195,7 @@ namespace UnityEngine
             List<GameObject> list = new List<GameObject>(objects.Count);
             foreach (GameObject go in objects)
             {
-                if (!go.prefab && !go.destroyed)
+                if (InScene(go))
                 {
                     list.Add(go);
                 }
@@ -203,7 +203,7 @@ namespace UnityEngine
             return list;
         }
 
-        private static List<MonoBehaviour> Behaviours(GameObject go)
+        internal static List<MonoBehaviour> Behaviours(GameObject go)
         {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach (Component c in go.components)
@@ -219,7 +219,7 @@ namespace UnityEngine
         private static bool Live(MonoBehaviour mb)
         {
             GameObject go = mb.gameObjectValue;
-            return !mb.destroyed && !go.destroyed && !go.prefab && go.activeInHierarchy;
+            return !mb.destroyed && InScene(go) && go.activeInHierarchy;
         }
 
         // ---- Messages ----

@@ -8,16 +8,10 @@ namespace UnityEngine
 {
     public class Object
     {
-        private string objectName = "";
-
         // Set once the engine has removed the object; it then compares equal to null.
         internal bool destroyed;
 
-        public virtual string name
-        {
-            get { return objectName; }
-            set { objectName = value; }
-        }
+        public virtual string name { get; set; } = "";
 
         public static Object Instantiate(Object original)
         {

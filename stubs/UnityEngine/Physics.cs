@@ -14,13 +14,7 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        private bool enabledValue = true;
-
-        public bool enabled
-        {
-            get { return enabledValue; }
-            set { enabledValue = value; }
-        }
+        public bool enabled { get; set; } = true;
 
         public bool isTrigger { get; set; }
 
@@ -143,18 +137,11 @@ namespace UnityEngine
         internal static List<Collider> LiveColliders()
         {
             List<Collider> list = new List<Collider>();
-            foreach (GameObject go in Host.SceneObjects())
+            foreach (Collider col in Object.FindObjectsOfType(typeof(Collider)))
             {
-                if (go.activeInHierarchy)
+                if (col.enabled)
                 {
-                    foreach (Component c in go.components)
-                    {
-                        Collider col = c as Collider;
-                        if (!ReferenceEquals(col, null) && col.enabled)
-                        {
-                            list.Add(col);
-                        }
-                    }
+                    list.Add(col);
                 }
             }
             return list;

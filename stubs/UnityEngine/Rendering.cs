@@ -129,17 +129,11 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject go in Host.SceneObjects())
+                foreach (Camera c in FindObjectsOfType(typeof(Camera)))
                 {
-                    if (go.tag == "MainCamera" && go.activeInHierarchy)
+                    if (c.tag == "MainCamera" && c.enabled)
                     {
-                        foreach (Component c in go.components)
-                        {
-                            if (c is Camera && ((Camera)c).enabled)
-                            {
-                                return (Camera)c;
-                            }
-                        }
+                        return c;
                     }
                 }
                 return null;
