@@ -142,9 +142,10 @@ public class SysCharacterSelection : GameSystem {
 	}
 	
 	private void UnGrayOtherPossibles(int oldHeadID, int thisPlayerNr){//entgraut den Kopf der neben dem Spieler war, der aber nun einen anderen Kopf eingestellt hat
-		// All four slots are scanned, as CheckIfAlreadyUsed does, whatever order the players joined in.
+		// All four slots are scanned, whatever order the players joined in, but only a panel that
+		// has joined is un-greyed.
 		for(int i = 0; i < 4; i++){
-			if(charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().headID == oldHeadID  && i != thisPlayerNr){
+			if(charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().headID == oldHeadID  && i != thisPlayerNr && charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().joinedElements.activeSelf){
 				charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().Grayouter.SetActive(false);
 				charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().confirm.SetActive(true);
 				charSelStatsCom.players[i].GetComponent<ComCharSelInfo>().infoValid = true;

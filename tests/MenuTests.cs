@@ -124,6 +124,21 @@ public class MenuTests
         Assert.Equal("magenta", p1.color);
     }
 
+    /// <summary>A head paged across on a panel that has not joined leaves that panel free to join.</summary>
+    [Fact]
+    public void PagingAcrossAnUnjoinedPanelsHeadLeavesItFreeToJoin()
+    {
+        Join(1, 2, 3);
+        Page("P1_Horizontal", -1);
+        Assert.True(Panel(1).Grayouter.activeSelf);
+        Page("P1_Horizontal", 1);
+        Tap("_Jump", 4);
+        Play.Wait(0.3f);
+        ComCharSelInfo p4 = Panel(4);
+        Assert.True(p4.joinedElements.activeSelf);
+        Assert.Equal(0, p4.readyState);
+    }
+
     /// <summary>Confirm readies a joined player, B undoes it.</summary>
     [Fact]
     public void ConfirmReadiesAndUndoTakesItBack()
